@@ -1,0 +1,7 @@
+namespace GalreMex
+{
+    public static class SharedConstProp
+    {
+        public static string DBPath { get; set; } = null;
+    }
+}

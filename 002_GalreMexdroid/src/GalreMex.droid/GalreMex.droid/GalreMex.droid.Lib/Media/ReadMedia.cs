@@ -1,0 +1,64 @@
+using GalreMex.droid.Lib.BillWords;
+using GalreMex.Models;
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace GalreMex.droid.Lib.Media
+{
+    public class ReadMedia
+    {
+        public static string MakeBill(string billDetail, string createDate, IBillWords words)
+        {
+            var file = getFile("bill.html");
+            file = file.Replace("@billDetail", billDetail);
+            file = file.Replace("@createDate", createDate);
+            return SetWords(file, words);
+
+        }
+        public static string MakeTotal(string detai, string allPrise, string color, IBillWords words)
+        {
+            var file = getFile("Total.html");
+            file = file.Replace("@detai", detai);
+            file = file.Replace("@allPrise", allPrise);
+            file = file.Replace("@color", color);
+            return SetWords(file, words);
+        }
+        public static string MakePerson(string personName, string color, string detai, string firstPrise, string allPrise, string AllRows, string otherDetail, IBillWords words)
+        {
+            var file = getFile("Person.html");
+            file = file.Replace("@personName", personName);
+            file = file.Replace("@detai", detai);
+            file = file.Replace("@firstPrise", firstPrise);
+            file = file.Replace("@allPrise", allPrise);
+            file = file.Replace("@color", color);
+            file = file.Replace("@allRows", AllRows);
+            file = file.Replace("@otherDetail", otherDetail);
+            return SetWords(file, words);
+        }
+        private static string SetWords(string file, IBillWords words)
+        {
+            var properties = words.GetType().GetProperties().Select(m => m.Name);
+            foreach (var job in properties)
+            {
+                file = file.Replace("@" + job, (string)words.GetType().GetProperty(job).GetValue(words));
+                
+            }
+
+            return file;
+        }
+        static string getFile(string name)
+        {
+            var assembly = Assembly.GetExecutingAssembly();
+            var stream = assembly.GetManifestResourceStream($"GalreMex.droid.Lib.Media.{name}");
+            if (stream == null)
+                return null;
+            stream.Position = 0;
+            using (StreamReader sr = new StreamReader(stream))
+            {
+                return sr.ReadToEndAsync().Result;
+            }
+        }
+    }
+}
