@@ -44,7 +44,7 @@ namespace GalreMex.droid
             {
                 moneyT.Name = name;
 
-                ConstProps.AddItem(moneyT, ConstProps.moneyTypes, ConstProps.moneyTypeRepo);
+                ConstProps.AddItem(moneyT, ConstProps.moneyTypes, ConstProps.moneyTypeRepo, false);
 
                 SetupItems();
             }

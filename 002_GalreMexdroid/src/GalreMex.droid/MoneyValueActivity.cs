@@ -54,7 +54,7 @@ namespace GalreMex.droid
             {
                 price = res;
 
-                ConstProps.AddItem(price, ConstProps.moneyPrices, ConstProps.moneyPriceRepo);
+                ConstProps.AddItem(price, ConstProps.moneyPrices, ConstProps.moneyPriceRepo, false);
 
                 SetupItems();
             }

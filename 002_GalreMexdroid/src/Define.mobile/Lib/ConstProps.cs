@@ -162,7 +162,7 @@ namespace GalreMex.droid.Lib
                 if (det.IsPDF)
                 {
                     ResultHtml = await MakeBill.Html(bills, words, det.FinalType, personRepo, billGoupRepo, moneyTypeRepo);
-                    Libs.PagingLib.changeActivity(LastActivity, typeof(Activities.ResultHtml), 0);
+                    Libs.PagingLib.changeActivity(LastActivity, typeof(droid.ResultHtml), 0);
                     LastActivity.Finish();
                 }
                 else

@@ -19,7 +19,6 @@ using GalreMex.Repo;
 
 using Xamarin.Essentials;
 using GalreMex.droid.Resources.values;
-using GalreMex.Resources.values;
 
 namespace GalreMex.droid
 {

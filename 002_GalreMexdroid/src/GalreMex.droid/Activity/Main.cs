@@ -18,7 +18,6 @@ using GalreMex.Models;
 
 using Xamarin.Essentials;
 using GalreMex.droid.Resources.values;
-using GalreMex.Resources.values;
 
 namespace GalreMex.droid
 {
@@ -89,9 +88,9 @@ namespace GalreMex.droid
         {
             switch (person.Sex)
             {
-                case Sex.other:
+                case Sex.Unknown:
                     return Resource.Drawable.personGreen;
-                case Sex.female:
+                case Sex.Woman:
                     return Resource.Drawable.personRed;
             }
             return Resource.Drawable.personBlue;

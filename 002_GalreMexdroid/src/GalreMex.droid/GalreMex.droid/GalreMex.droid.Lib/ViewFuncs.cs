@@ -1,9 +1,5 @@
 using Android.Content.Res;
 using Android.Graphics;
-using Android.Graphics.Drawables;
-using Android.Icu.Text;
-using Android.Media;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
 using GalreMex.droid.Lib;

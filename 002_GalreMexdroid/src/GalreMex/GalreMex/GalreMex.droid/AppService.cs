@@ -8,6 +8,7 @@ using GalreMex.Repo;
 
 namespace GalreMex.droid
 {
+    [Service]
     public class AppService : Service
     {
         public override IBinder OnBind(Intent intent)

@@ -48,7 +48,7 @@ namespace GalreMex.droid.Lib
                         {
                             counter2++;
                             var type = typeRepo.Read(bIll.fk_moneyType_bill_id).Result;
-                            var discountType = bIll.DiscountType == DiscountType.Percent ? type.Name : "%";
+                            var discountType = bIll.DiscountType == DiscountType.Cash ? type.Name : "%";
                             string discount = bIll.Discount == 0 ? "0" : $"-{bIll.Discount}{discountType}";
                             rows += "<tr>";
                             rows += $"<td>{counter2}</td>";
@@ -111,7 +111,7 @@ namespace GalreMex.droid.Lib
                 if (addSex)
                 {
                     string sex = person.Sex == Sex.Man ? (words.Man) : (words.Woman);
-                    if (person.Sex == Sex.None)
+                    if (person.Sex == Sex.Unknown)
                         sex = words.NoSex;
                     personTitle = personTitle.Replace("~n", sex);
                 }

@@ -5,7 +5,7 @@ namespace GalreMex.droid.Lib.ViewModel
 {
     public class ItemViewModel
     {
-        public object MainView { get; set; }
+        public Android.Views.View MainView { get; set; }
         public object CheckBoxLayout { get; set; }
         public int PictureResource { get; set; }
         public string Title { get; set; }

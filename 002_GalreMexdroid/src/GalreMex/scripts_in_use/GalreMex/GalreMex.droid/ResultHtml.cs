@@ -9,10 +9,8 @@ using Android.Views;
 using Android.Widget;
 using Android.Webkit;
 using Android.Print;
-using Android.Graphics.Pdf;
 using Android.Graphics;
 using Java.IO;
-using Java.Nio;
 
 namespace GalreMex.droid
 {
