@@ -226,6 +226,7 @@ namespace GalreMex.droid
                     if (await PagingLib.showConfirm(this, "Note", "Are you sure?"))
                     {
                         await ConstProps.billRepo.SetOneBillPaid(ConstProps.SelectedPerson, ConstProps.SelectedGroupBill, ConstProps.SelectedBill);
+                        ConstProps.bills = await ConstProps.billRepo.ReadAll(ConstProps.SelectedPerson, gBill.Id);
                         SetupItems();
                     }
 

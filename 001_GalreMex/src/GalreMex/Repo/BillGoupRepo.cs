@@ -110,7 +110,7 @@ namespace GalreMex.Repo
                 var items = ReadAll(personId).Result ?? new List<BillGroup>();
                 foreach (var item in items)
                 {
-                    var task = repo.SetBillPaid(personId, item.Id);
+                    repo.SetBillPaid(personId, item.Id).Wait();
                 }
             });
         }

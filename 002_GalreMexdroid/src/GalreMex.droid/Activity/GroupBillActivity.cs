@@ -230,6 +230,7 @@ namespace GalreMex.droid
                 if (isOk)
                 {
                     await ConstProps.billRepo.SetBillPaid(ConstProps.SelectedPerson, ConstProps.SelectedGroupBill);
+                    ConstProps.billGroups.First(m => m.Id == ConstProps.SelectedGroupBill).Bills = ConstProps.billGoupRepo.GetBills(ConstProps.SelectedPerson, ConstProps.SelectedGroupBill);
                     SetupItems();
                 }
             }

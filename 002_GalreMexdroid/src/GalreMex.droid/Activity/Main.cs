@@ -140,6 +140,7 @@ namespace GalreMex.droid
                 if (isOk)
                 {
                     await ConstProps.billGoupRepo.SetGroupBillPaid(ConstProps.SelectedPerson);
+                    ConstProps.persons.First(m => m.Id == ConstProps.SelectedPerson).Bills = ConstProps.personRepo.GetBills(ConstProps.SelectedPerson);
                     SetupItems();
                 }
             }
