@@ -35,6 +35,8 @@ namespace GalreMex.Tests
             foreach (var command in commands) Assert.Equal("", Phone.Do(command));
         }
 
+        protected static string Screen() => Phone.Do("screen");
+
         /// <summary>The screen once it shows the text.</summary>
         protected string Until(string text) => Until(screen => screen.Contains(text), text);
 
@@ -46,7 +48,7 @@ namespace GalreMex.Tests
             var clock = Stopwatch.StartNew();
             while (true)
             {
-                var screen = Phone.Do("screen");
+                var screen = Screen();
                 if (shown(screen)) return screen;
                 if (clock.ElapsedMilliseconds > 15000) Assert.Fail($"the screen never showed {what}:\n{screen}");
                 Thread.Sleep(50);
@@ -59,7 +61,7 @@ namespace GalreMex.Tests
             Until("dialog:");
             foreach (var (id, text) in fields) Do($"type {id} {text}");
             Do("tap bok");
-            return Phone.Do("screen");
+            return Screen();
         }
 
         protected static Person Person(string name, Sex sex = Sex.Man) =>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Device;
 using GalreMex.Models;
 using GalreMex.Repo;
 using Xunit;
@@ -110,7 +109,7 @@ namespace GalreMex.Tests
             Do("tap tvAdd");
             Until("dialog:");
             Do("type etname bread", "type etCount 2", "type etPrise 100", "type etDiscount 10");
-            Assert.Contains("tvResult TextView \"100.00 USD x 2 (-10%) = 180.00 USD\"", Phone.Do("screen"));
+            Assert.Contains("tvResult TextView \"100.00 USD x 2 (-10%) = 180.00 USD\"", Screen());
             Assert.Contains("dialog:", Fill(("etname", "br")));
             Do("wait 700");
             Assert.Contains("dialog:", Fill(("etname", "bread"), ("etBillDate", "31.02.2026")));
@@ -126,7 +125,7 @@ namespace GalreMex.Tests
             Do("tap txtFirst 2");
             Until("dialog:");
             Do("tap chIspaid");
-            Assert.Contains($"etPaiedDate EditText \"{DateTime.Now:dd.MM.yyyy}\"", Phone.Do("screen"));
+            Assert.Contains($"etPaiedDate EditText \"{DateTime.Now:dd.MM.yyyy}\"", Screen());
             Fill();
             Assert.Contains("background #FFFFFF", Until("\"100.00 USD x 2 (-10%) = 180.00 USD (Paied)\""));
             Do("hold txtFirst 1", "tap bPeople");

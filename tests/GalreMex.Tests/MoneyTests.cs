@@ -1,0 +1,92 @@
+using System.Linq;
+using GalreMex.Repo;
+using Xunit;
+
+namespace GalreMex.Tests
+{
+    public class MoneyTests : AppTest
+    {
+        [Fact]
+        public void Money_types_add_once_edit_and_delete()
+        {
+            Start();
+            Do("tap textAction3");
+            Until("dialog:");
+            Do("tap bMoneyType");
+            Until("activity: MoneyTypeActivity");
+            Do("tap tvAdd");
+            Fill(("etname", "USD"));
+            Until("\"USD\"");
+            Do("tap tvAdd");
+            Fill(("etname", "EUR"));
+            Until("\"EUR\"");
+            Do("tap tvAdd");
+            Fill(("etname", "USD"));
+            Until("There is same type with the name: USD");
+            Do("tap btok", "tap txtFirst 2");
+            Fill(("etname", "Dollar"));
+
+            var screen = Until("\"Dollar\"");
+            Assert.Equal(2, screen.Split("txtFirst").Length - 1);
+            Assert.DoesNotContain("\"USD\"", screen);
+            Do("hold txtFirst 1", "tap bMoneyValue");
+            Until("Are you sure?");
+            Do("tap bok");
+            Gone("\"EUR\"");
+            Assert.Equal(new[] { "Dollar" }, new MoneyTypeRepo().ReadAll().Result.Select(t => t.Name));
+        }
+
+        [Fact]
+        public void Money_values_need_two_types_take_a_pair_once_and_edit_only_the_rate()
+        {
+            var usd = Type("USD");
+            Start();
+            Do("tap textAction3");
+            Until("dialog:");
+            Do("tap bMoneyValue");
+            Until("activity: MoneyValueActivity");
+            Do("tap tvAdd");
+            Until("Please first add Money Type!");
+            Do("tap btok", "tap tvMenu");
+            Until("dialog:");
+            Do("tap bMoneyType");
+            Until("\"USD\"");
+            Do("tap tvAdd");
+            Fill(("etname", "EUR"));
+            Until("\"EUR\"");
+            Do("tap tvAdd");
+            Fill(("etname", "IRR"));
+            Until("\"IRR\"");
+            Do("tap tvMenu");
+            Until("dialog:");
+            Do("tap bMoneyValue");
+            Until("activity: MoneyValueActivity");
+
+            Do("tap tvAdd");
+            Assert.Contains("bsexTo Button \"EUR\"", Until("bsex Button \"IRR\""));
+            Do("tap bsexTo", "tap bsex", "type etname 0.9");
+            Assert.Contains("tvResult TextView \"1 EUR =>  0.90 USD\"", Screen());
+            Do("tap bok");
+            Until("txtFirst TextView \"EUR => USD\"");
+            Do("tap tvAdd");
+            Until("dialog:");
+            Do("tap bsex");
+            Assert.Contains("bsex Button \"USD\"\n      bsexTo Button \"EUR\"", Screen());
+            Fill(("etname", "1.1"));
+            Until("Some error occurd!");
+            Do("tap btok", "tap txtFirst 1");
+            Assert.Contains("bsex Button \"EUR\" disabled", Until("dialog:"));
+            Fill(("etname", "0.95"));
+
+            var screen = Until("txtSecond TextView \"0.95 USD\"");
+            Assert.Equal(1, screen.Split("txtFirst").Length - 1);
+            var rate = new MoneyPriceRepo().ReadAll().Result.Single();
+            Assert.Equal((0.95, usd.Id), (rate.Price, rate.fk_to_moneyType_moneyPrice_id));
+            Do("hold txtFirst 1", "tap bMoneyValue");
+            Until("Are you sure?");
+            Do("tap bok");
+            Gone("\"EUR => USD\"");
+            Assert.Empty(new MoneyPriceRepo().ReadAll().Result);
+        }
+    }
+}
