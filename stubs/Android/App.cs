@@ -46,7 +46,6 @@ namespace Android.App
         public Application Application => application;
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
         public View ContentView { get; private set; }
-        public bool IsFinishing { get; private set; }
 
         internal void Create() => OnCreate(null);
         protected virtual void OnCreate(Bundle savedInstanceState) { }
@@ -63,11 +62,7 @@ namespace Android.App
             else Host.Post(action);
         }
 
-        public void Finish()
-        {
-            IsFinishing = true;
-            Host.Finished(this);
-        }
+        public void Finish() => Host.Finished(this);
 
         /// <summary>Answered later on the UI thread: Granted for what the manifest declares, Denied for the rest.</summary>
         public void RequestPermissions(string[] permissions, int requestCode)
@@ -78,8 +73,8 @@ namespace Android.App
         }
     }
 
-    public enum StartCommandResult { NotSticky = 2, Sticky = 1 }
-    [Flags] public enum StartCommandFlags { Redelivery = 1, Retry = 2 }
+    public enum StartCommandResult { Sticky = 1 }
+    [Flags] public enum StartCommandFlags { Redelivery = 1 }
 
     public abstract class Service : Context
     {
@@ -111,13 +106,11 @@ namespace Android.App
         }
     }
 
-    public enum NotificationImportance { Low = 2, Default = 3 }
+    public enum NotificationImportance { Low = 2 }
 
     public class NotificationChannel
     {
-        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; }
-        public string Id { get; }
-        public string Name { get; }
+        public NotificationChannel(string id, string name, NotificationImportance importance) { }
     }
 
     public class NotificationManager
@@ -129,9 +122,8 @@ namespace Android.App
 
     public class PendingIntent
     {
-        public Intent Intent { get; private set; }
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
-            new PendingIntent { Intent = intent };
+            new PendingIntent();
     }
 
     public class Notification

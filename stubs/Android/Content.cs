@@ -38,15 +38,13 @@ namespace Android.Content
     {
         public Intent(Context packageContext, Type type) { Component = type; }
         public Type Component { get; }
-        public ActivityFlags Flags { get; private set; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
+        public Intent SetFlags(ActivityFlags flags) => this;
     }
 
     public class ClipData
     {
-        public string Label { get; private set; }
         public string Text { get; private set; }
-        public static ClipData NewPlainText(string label, string text) => new ClipData { Label = label, Text = text };
+        public static ClipData NewPlainText(string label, string text) => new ClipData { Text = text };
     }
 
     public class ClipboardManager
@@ -58,7 +56,7 @@ namespace Android.Content
 namespace Android.Content.PM
 {
     public enum Permission { Granted = 0, Denied = -1 }
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    public enum ScreenOrientation { Portrait = 1 }
 }
 
 namespace Android.Content.Res

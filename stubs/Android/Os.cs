@@ -89,10 +89,7 @@ namespace Android.Print
         }
     }
 
-    public class PrintJob
-    {
-        public string Name { get; internal set; }
-    }
+    public class PrintJob { }
 
     public class PrintManager
     {
@@ -100,7 +97,7 @@ namespace Android.Print
         public PrintJob Print(string printJobName, PrintDocumentAdapter documentAdapter, PrintAttributes attributes)
         {
             lock (Host.PrintJobs) Host.PrintJobs.Add(printJobName + " " + System.IO.Path.GetFileName(documentAdapter.DocumentName));
-            return new PrintJob { Name = printJobName };
+            return new PrintJob();
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Android.Views
 {
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
     public enum WindowFeatures { NoTitle = 1 }
-    public enum TextDirection { Inherit = 0, Ltr = 3, Rtl = 4 }
+    public enum TextDirection { Ltr = 3, Rtl = 4 }
 
     public class View
     {
@@ -182,7 +182,7 @@ namespace Android.Widget
         public void SetImageResource(int resId) => Image = Path.GetFileName(Host.ResourceFile("drawable", "Drawable", resId));
     }
 
-    public enum ToastLength { Short = 0, Long = 1 }
+    public enum ToastLength { Short = 0 }
 
     public class Toast
     {
@@ -196,7 +196,7 @@ namespace Android.Webkit
 {
     public class WebSettings
     {
-        public enum ZoomDensity { Far, Medium, Close }
+        public enum ZoomDensity { Far }
         public bool BuiltInZoomControls { get; set; }
         public bool DisplayZoomControls { get; set; }
         public ZoomDensity DefaultZoom { get; set; }

@@ -64,6 +64,21 @@ namespace GalreMex.Tests
             return Screen();
         }
 
+        /// <summary>Opens the menu from its action and chooses the item.</summary>
+        protected void Menu(string action, string item)
+        {
+            Do("tap " + action);
+            Until("dialog:");
+            Do("tap " + item);
+        }
+
+        /// <summary>Says yes to the "Are you sure?" dialog.</summary>
+        protected void Confirm()
+        {
+            Until("Are you sure?");
+            Do("tap bok");
+        }
+
         protected static Person Person(string name, Sex sex = Sex.Man) =>
             new PersonRepo().Add(new Person { Name = name, Number = "0912345678", Sex = sex }).Result;
 

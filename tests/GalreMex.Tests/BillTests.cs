@@ -25,16 +25,14 @@ namespace GalreMex.Tests
 
             Until("\"Open group bills: 1\"");
             Do("hold txtFirst 1", "tap bMoneyType");
-            Until("Are you sure?");
-            Do("tap bok");
+            Confirm();
             Gone("\"Open group bills: 1\"");
             Assert.True(new BillRepo().Read(bob.Id, bobsBill.Id, bobsBill.fk_billGroup_bill_id).Result.IsPaied);
 
             Do("tap txtFirst 2");
             Until("\"Open bills: 2,");
             Do("hold txtFirst 2", "tap bMoneyType");
-            Until("Are you sure?");
-            Do("tap bok");
+            Confirm();
             Until("\"Open bills: 0,");
             Assert.Equal(new[] { "rent" }, new BillGoupRepo().GetOpenBillGroup(alice.Id).Result.Select(g => g.Title));
 
@@ -42,8 +40,7 @@ namespace GalreMex.Tests
             Until("tvMainTit TextView \"rent\"");
             Assert.Contains("background #20B2AA", Until("\"flat\""));
             Do("hold txtFirst 1", "tap bMoneyType");
-            Until("Are you sure?");
-            Do("tap bok");
+            Confirm();
             Assert.Contains("background #FFFFFF", Until("\"300.00 USD x 1 = 300.00 USD (Paied)\""));
             Assert.True(new BillRepo().Read(alice.Id, flat.Id, rent.Id).Result.IsPaied);
         }
@@ -68,8 +65,7 @@ namespace GalreMex.Tests
             var group = new BillGoupRepo().ReadAll(alice.Id).Result.Single();
             Assert.Equal("meals", group.Title);
             Do("hold txtFirst 1", "tap bMoneyValue");
-            Until("Are you sure?");
-            Do("tap bok");
+            Confirm();
             Gone("\"meals\"");
             Assert.False(Directory.Exists(Path.Combine(Db, alice.Id.ToString(), group.Id.ToString())));
 
@@ -82,29 +78,26 @@ namespace GalreMex.Tests
         {
             var alice = Person("Alice");
             var food = Group(alice, "food");
+            void OpenFood()
+            {
+                Until("\"Alice\"");
+                Do("tap txtFirst 1");
+                Until("\"food\"");
+                Do("tap txtFirst 1");
+                Until("tvMainTit TextView \"food\"");
+            }
             Start();
-            Until("\"Alice\"");
-            Do("tap txtFirst 1");
-            Until("\"food\"");
-            Do("tap txtFirst 1");
-            Until("tvMainTit TextView \"food\"");
+            OpenFood();
             Do("tap tvAdd");
             Until("Please first add Money Type!");
-            Do("tap btok", "tap tvMenu");
-            Until("dialog:");
-            Do("tap bMoneyType");
+            Do("tap btok");
+            Menu("tvMenu", "bMoneyType");
             Until("activity: MoneyTypeActivity");
             Do("tap tvAdd");
             Fill(("etname", "USD"));
             Until("\"USD\"");
-            Do("tap tvMenu");
-            Until("dialog:");
-            Do("tap bPeople");
-            Until("\"Alice\"");
-            Do("tap txtFirst 1");
-            Until("\"food\"");
-            Do("tap txtFirst 1");
-            Until("tvMainTit TextView \"food\"");
+            Menu("tvMenu", "bPeople");
+            OpenFood();
 
             Do("tap tvAdd");
             Until("dialog:");
@@ -135,8 +128,7 @@ namespace GalreMex.Tests
             Assert.Equal(new[] { "credit", "bread" }, bills.Select(b => b.Title));
             Assert.Equal(new DateTime(2026, 12, 1), bills[1].CreationTime);
             Do("hold txtFirst 1", "tap bMoneyValue");
-            Until("Are you sure?");
-            Do("tap bok");
+            Confirm();
             Gone("\"credit\"");
             Assert.Single(new BillRepo().ReadAll(alice.Id, food.Id).Result);
 

@@ -10,9 +10,7 @@ namespace GalreMex.Tests
         public void Money_types_add_once_edit_and_delete()
         {
             Start();
-            Do("tap textAction3");
-            Until("dialog:");
-            Do("tap bMoneyType");
+            Menu("textAction3", "bMoneyType");
             Until("activity: MoneyTypeActivity");
             Do("tap tvAdd");
             Fill(("etname", "USD"));
@@ -30,8 +28,7 @@ namespace GalreMex.Tests
             Assert.Equal(2, screen.Split("txtFirst").Length - 1);
             Assert.DoesNotContain("\"USD\"", screen);
             Do("hold txtFirst 1", "tap bMoneyValue");
-            Until("Are you sure?");
-            Do("tap bok");
+            Confirm();
             Gone("\"EUR\"");
             Assert.Equal(new[] { "Dollar" }, new MoneyTypeRepo().ReadAll().Result.Select(t => t.Name));
         }
@@ -41,15 +38,12 @@ namespace GalreMex.Tests
         {
             var usd = Type("USD");
             Start();
-            Do("tap textAction3");
-            Until("dialog:");
-            Do("tap bMoneyValue");
+            Menu("textAction3", "bMoneyValue");
             Until("activity: MoneyValueActivity");
             Do("tap tvAdd");
             Until("Please first add Money Type!");
-            Do("tap btok", "tap tvMenu");
-            Until("dialog:");
-            Do("tap bMoneyType");
+            Do("tap btok");
+            Menu("tvMenu", "bMoneyType");
             Until("\"USD\"");
             Do("tap tvAdd");
             Fill(("etname", "EUR"));
@@ -57,9 +51,7 @@ namespace GalreMex.Tests
             Do("tap tvAdd");
             Fill(("etname", "IRR"));
             Until("\"IRR\"");
-            Do("tap tvMenu");
-            Until("dialog:");
-            Do("tap bMoneyValue");
+            Menu("tvMenu", "bMoneyValue");
             Until("activity: MoneyValueActivity");
 
             Do("tap tvAdd");
@@ -83,8 +75,7 @@ namespace GalreMex.Tests
             var rate = new MoneyPriceRepo().ReadAll().Result.Single();
             Assert.Equal((0.95, usd.Id), (rate.Price, rate.fk_to_moneyType_moneyPrice_id));
             Do("hold txtFirst 1", "tap bMoneyValue");
-            Until("Are you sure?");
-            Do("tap bok");
+            Confirm();
             Gone("\"EUR => USD\"");
             Assert.Empty(new MoneyPriceRepo().ReadAll().Result);
         }

@@ -73,10 +73,8 @@ namespace GalreMex.Tests
 
             Do("hold txtFirst 3", "tap bMoneyValue");
             Until("Are you sure?");
-            Do("tap bcancel");
-            Do("hold txtFirst 3", "tap bMoneyValue");
-            Until("Are you sure?");
-            Do("tap bok");
+            Do("tap bcancel", "wait 700", "hold txtFirst 3", "tap bMoneyValue");
+            Confirm();
             Gone("\"Alice\"");
             Until("\"Bob\"");
             Do("tap textAction2");
@@ -84,8 +82,7 @@ namespace GalreMex.Tests
             Do("wait 300", "tap txtFirst 1");
             Until("background #228B22");
             Do("tap textAction4");
-            Until("Are you sure?");
-            Do("tap bok");
+            Confirm();
 
             Gone("\"Carol\"");
             Until("\"Bob\"");
