@@ -113,7 +113,7 @@ namespace GalreMex.Tests
             Until("dialog:");
             Do("tap bDiscType", "tap chIsdebit");
             Fill(("etname", "loan"), ("etPrise", "50"), ("etDiscount", "5"));
-            Assert.Contains("background #CD5C5C", Until("\"50.00 USD x 1 (-5USD) = -55.00 USD\""));
+            Assert.Contains("background #CD5C5C", Until("\"50.00 USD x 1 (-5USD) = -45.00 USD\""));
 
             Do("tap txtFirst 2");
             Until("dialog:");

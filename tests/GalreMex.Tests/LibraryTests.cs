@@ -15,6 +15,7 @@ namespace GalreMex.Tests
         [InlineData(DiscountType.Percent, false, false, "100.00 USD x 2 (-10%) = 180.00 USD")]
         [InlineData(DiscountType.Cash, false, false, "100.00 USD x 2 (-10USD) = 190.00 USD")]
         [InlineData(DiscountType.Percent, true, false, "100.00 USD x 2 (-10%) = -180.00 USD")]
+        [InlineData(DiscountType.Cash, true, false, "100.00 USD x 2 (-10USD) = -190.00 USD")]
         [InlineData(DiscountType.Cash, false, true, "100.00 USD x 2 (-10USD) = 190.00 USD (Paied)")]
         public void A_bill_gives_its_final_price_and_subtitle(DiscountType type, bool debt, bool paid, string subtitle)
         {
@@ -41,6 +42,8 @@ namespace GalreMex.Tests
             Assert.Equal(1, new PersonRepo().Read(person.Id).Result.Bills);
             Assert.Equal(2, bills.GetOpenBillGroup(person.Id, open.Id).Result.Count);
             Assert.Empty(bills.GetOpenBillGroup(person.Id, paid.Id).Result);
+            Assert.Empty(groups.GetOpenBillGroup(99).Result);
+            Assert.Empty(bills.GetOpenBillGroup(person.Id, 99).Result);
         }
 
         [Fact]

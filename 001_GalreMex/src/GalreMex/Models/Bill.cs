@@ -36,7 +36,7 @@ namespace GalreMex.Models
             var price = (Price) ;
             price *= Count;
             if (IsDebt) price *= -1;
-            var dPrice = this.DiscountType == DiscountType.Cash ? (Discount) : price * (Discount / 100f);
+            var dPrice = this.DiscountType == DiscountType.Cash ? (IsDebt ? -Discount : Discount) : price * (Discount / 100f);
             return price - dPrice;
         }
     }

@@ -88,6 +88,7 @@ namespace GalreMex.Repo
             return Task.Run(() =>
             {
                 var path = GetPersonPath(personId);
+                if (!Directory.Exists(path)) return new List<BillGroup>();
                 var list = Directory.GetDirectories(path).Select(m =>
                {
                    var isIntRead = int.TryParse(Path.GetFileName(m), out var id);

@@ -79,6 +79,7 @@ namespace GalreMex.Repo
             return Task.Run(() =>
             {
                 var path = GetPersonBillsPath(personId, groupId);
+                if (!Directory.Exists(path)) return new List<Bill>();
                 var list = Directory.GetFiles(path)
                     .Where(m => Path.GetFileName(m).StartsWith("bill"))
                     .Select(m =>
