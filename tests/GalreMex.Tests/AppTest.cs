@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Threading;
+using Android.App;
 using Device;
 using GalreMex.droid.Lib;
 using GalreMex.Models;
@@ -19,6 +21,7 @@ namespace GalreMex.Tests
             SharedConstProp.DBPath = Db;
             ConstProps.LastService = null;
             ThreadPool.SetMinThreads(16, 16);
+            Host.Run(() => CultureInfo.CurrentCulture = CultureInfo.InvariantCulture);
         }
 
         protected string Db => Path.Combine(Folder, "DB");
@@ -70,6 +73,15 @@ namespace GalreMex.Tests
             Do("tap " + action);
             Until("dialog:");
             Do("tap " + item);
+        }
+
+        /// <summary>Turns selection on with its action and ticks the row.</summary>
+        protected void Select(string action, int row)
+        {
+            Do("tap " + action);
+            Until("checkBox CheckBox\n");
+            Do("wait 300", "tap txtFirst " + row);
+            Until("background #228B22");
         }
 
         /// <summary>Says yes to the "Are you sure?" dialog.</summary>

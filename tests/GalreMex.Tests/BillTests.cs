@@ -64,9 +64,18 @@ namespace GalreMex.Tests
             Until("\"meals\"");
             var group = new BillGoupRepo().ReadAll(alice.Id).Result.Single();
             Assert.Equal("meals", group.Title);
+            Select("textAction2", 1);
+            Do("tap textAction5");
+            Fill(("etname", "trip"));
+            Until("\"trip\"");
             Do("hold txtFirst 1", "tap bMoneyValue");
+            Until("Are you sure?");
+            Do("tap bcancel", "wait 700", "tap textAction4");
             Confirm();
             Gone("\"meals\"");
+            Do("wait 700", "tap textAction2", "wait 300", "hold txtFirst 1", "tap bMoneyValue");
+            Confirm();
+            Gone("\"trip\"");
             Assert.False(Directory.Exists(Path.Combine(Db, alice.Id.ToString(), group.Id.ToString())));
 
             Do("back");
@@ -127,13 +136,46 @@ namespace GalreMex.Tests
             var bills = new BillRepo().ReadAll(alice.Id, food.Id).Result;
             Assert.Equal(new[] { "credit", "bread" }, bills.Select(b => b.Title));
             Assert.Equal(new DateTime(2026, 12, 1), bills[1].CreationTime);
+            Select("tvSel", 1);
+            Do("tap tvAdd");
+            Fill(("etname", "tea"), ("etPrise", "3"));
+            Until("\"tea\"");
             Do("hold txtFirst 1", "tap bMoneyValue");
+            Until("Are you sure?");
+            Do("tap bcancel", "wait 700", "tap tvDel");
             Confirm();
             Gone("\"credit\"");
-            Assert.Single(new BillRepo().ReadAll(alice.Id, food.Id).Result);
+            Do("wait 700", "tap tvSel", "wait 300", "hold txtFirst 1", "tap bMoneyValue");
+            Confirm();
+            Gone("\"tea\"");
+            Assert.Equal("bread", new BillRepo().ReadAll(alice.Id, food.Id).Result.Single().Title);
 
             Do("back");
             Until("activity: GroupBillActivity");
+        }
+
+        [Fact]
+        public void The_bill_dialog_steps_through_every_money_type_and_stays_open_on_a_part_of_a_price()
+        {
+            var usd = Type("USD");
+            Type("EUR");
+            new MoneyTypeRepo().Edit(usd).Wait();
+            Group(Person("Alice"), "food");
+            Start();
+            Until("\"Alice\"");
+            Do("tap txtFirst 1");
+            Until("\"food\"");
+            Do("tap txtFirst 1");
+            Until("tvMainTit TextView \"food\"");
+
+            Do("tap tvAdd");
+            Assert.Contains("bTPrice Button \"USD\"", Until("dialog:"));
+            Do("tap bTPrice");
+            Assert.Contains("bTPrice Button \"EUR\"", Screen());
+            Do("type etPrise .");
+            Assert.Contains("tvResult TextView \"0.00 EUR x 1 = 0.00 EUR\"", Screen());
+            Assert.Contains("dialog:", Fill(("etname", "bread")));
+            Do("tap bcancel");
         }
     }
 }

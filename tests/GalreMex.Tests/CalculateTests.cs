@@ -71,6 +71,17 @@ namespace GalreMex.Tests
             Assert.Contains($"print: MyPrintJob bill-{DateTime.Now:dd.MM.yyyy}.", Screen());
             Do("back");
             Assert.Contains("notification: \n", Until("activity: Main\n"));
+
+            Until("\"Alice\"");
+            Select("textAction2", 2);
+            Do("tap textAction1");
+            Until("dialog:");
+            Do("tap chPaid", "tap bPdfRes");
+            page = Until("webview: ");
+            Assert.Contains("<td>hotel</td><td>40.00EUR</td><td>1</td><td>0</td><td>40.00EUR</td>", page);
+            Assert.Contains(">130.00EUR</td>", page);
+            Do("back");
+            Until("activity: Main\n");
         }
 
         [Theory]

@@ -1,4 +1,7 @@
+using System.Globalization;
 using System.Linq;
+using Android.App;
+using GalreMex.Models;
 using GalreMex.Repo;
 using Xunit;
 
@@ -27,10 +30,19 @@ namespace GalreMex.Tests
             var screen = Until("\"Dollar\"");
             Assert.Equal(2, screen.Split("txtFirst").Length - 1);
             Assert.DoesNotContain("\"USD\"", screen);
+            Select("tvSel", 2);
+            Do("tap tvAdd");
+            Fill(("etname", "GBP"));
+            Until("\"GBP\"");
             Do("hold txtFirst 1", "tap bMoneyValue");
+            Until("Are you sure?");
+            Do("tap bcancel", "wait 700", "tap tvDel");
+            Confirm();
+            Gone("\"Dollar\"");
+            Do("wait 700", "tap tvSel", "wait 300", "hold txtFirst 2", "tap bMoneyValue");
             Confirm();
             Gone("\"EUR\"");
-            Assert.Equal(new[] { "Dollar" }, new MoneyTypeRepo().ReadAll().Result.Select(t => t.Name));
+            Assert.Equal(new[] { "GBP" }, new MoneyTypeRepo().ReadAll().Result.Select(t => t.Name));
         }
 
         [Fact]
@@ -68,16 +80,45 @@ namespace GalreMex.Tests
             Until("Some error occurd!");
             Do("tap btok", "tap txtFirst 1");
             Assert.Contains("bsex Button \"EUR\" disabled", Until("dialog:"));
+            Do("type etname .");
+            Assert.Contains("tvResult TextView \"1 EUR => 0 USD\"", Screen());
+            Assert.Contains("dialog:", Fill());
             Fill(("etname", "0.95"));
 
             var screen = Until("txtSecond TextView \"0.95 USD\"");
             Assert.Equal(1, screen.Split("txtFirst").Length - 1);
             var rate = new MoneyPriceRepo().ReadAll().Result.Single();
             Assert.Equal((0.95, usd.Id), (rate.Price, rate.fk_to_moneyType_moneyPrice_id));
+            Select("tvSel", 1);
+            Do("tap tvAdd");
+            Fill(("etname", "5"));
+            Until("txtFirst TextView \"IRR => EUR\"");
             Do("hold txtFirst 1", "tap bMoneyValue");
+            Until("Are you sure?");
+            Do("tap bcancel", "wait 700", "tap tvDel");
             Confirm();
             Gone("\"EUR => USD\"");
+            Do("wait 700", "tap tvSel", "wait 300", "hold txtFirst 1", "tap bMoneyValue");
+            Confirm();
+            Gone("\"IRR => EUR\"");
             Assert.Empty(new MoneyPriceRepo().ReadAll().Result);
+        }
+
+        [Fact]
+        public void A_rate_edited_on_a_phone_with_comma_decimals_keeps_its_value()
+        {
+            var usd = Type("USD");
+            var eur = Type("EUR");
+            new MoneyPriceRepo().Add(new MoneyPrice { fk_from_moneyType_moneyPrice_id = eur.Id, fk_to_moneyType_moneyPrice_id = usd.Id, Price = 0.95 }).Wait();
+            Host.Run(() => CultureInfo.CurrentCulture = new CultureInfo("de-DE"));
+            Start();
+            Menu("textAction3", "bMoneyValue");
+            Until("txtSecond TextView \"0,95 USD\"");
+
+            Do("tap txtFirst 1");
+            Assert.Contains("tvResult TextView \"1 EUR => 0,95 USD\"", Until("dialog:"));
+            Do("tap bok", "wait 1000");
+            Assert.Equal(0.95, new MoneyPriceRepo().ReadAll().Result.Single().Price);
         }
     }
 }

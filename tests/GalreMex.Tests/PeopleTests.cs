@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
+using Android.App;
 using GalreMex.droid;
 using GalreMex.droid.Lib;
 using GalreMex.Models;
@@ -71,20 +73,24 @@ namespace GalreMex.Tests
             Start();
             Until("\"Alice\"");
 
-            Do("hold txtFirst 3", "tap bMoneyValue");
+            Select("textAction2", 1);
+            Do("tap textAction5");
+            Fill(("etname", "Dave"), ("etnumber", "0912345678"));
+            Until("\"Dave\"");
+            Do("hold txtFirst 4", "tap bMoneyValue");
             Until("Are you sure?");
-            Do("tap bcancel", "wait 700", "hold txtFirst 3", "tap bMoneyValue");
+            Do("tap bcancel", "wait 700", "tap textAction4");
             Confirm();
-            Gone("\"Alice\"");
-            Until("\"Bob\"");
-            Do("tap textAction2");
-            Until("checkBox CheckBox\n");
-            Do("wait 300", "tap txtFirst 1");
+            Gone("\"Carol\"");
+            Do("wait 700", "tap txtFirst 2");
             Until("background #228B22");
-            Do("tap textAction4");
+            Host.Run(() => { Do("tap textAction2"); Thread.Sleep(300); return 0; });
+            Do("wait 500");
+            Assert.DoesNotContain("background #228B22", Until("activity: Main\n"));
+            Do("hold txtFirst 3", "tap bMoneyValue");
             Confirm();
 
-            Gone("\"Carol\"");
+            Gone("\"Alice\"");
             Until("\"Bob\"");
             Assert.False(Directory.Exists(Path.Combine(Db, alice.Id.ToString())));
             Assert.False(Directory.Exists(Path.Combine(Db, carol.Id.ToString())));

@@ -218,9 +218,10 @@ namespace GalreMex.droid
                     await EditItem((int)item.Data);
                     break;
                 case "Delete":
+                    var lastSelected = selectedPersons;
                     selectedPersons = new List<int>() { ConstProps.SelectedBill };
                     await DeleteItem(setSelection: false);
-                    selectedPersons = null;
+                    selectedPersons = lastSelected;
                     break;
                 case "Paied":
                     if (await PagingLib.showConfirm(this, "Note", "Are you sure?"))

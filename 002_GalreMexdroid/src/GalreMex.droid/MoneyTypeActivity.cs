@@ -64,9 +64,10 @@ namespace GalreMex.droid
             }
             else if (res == "Delete")
             {
+                var lastSelected = selectedPersons;
                 selectedPersons = new List<int> { ConstProps.SelectedPerson };
                 await DeleteItem(false);
-                selectedPersons = null;
+                selectedPersons = lastSelected;
             }
             RunOnUiThread(() =>
             {

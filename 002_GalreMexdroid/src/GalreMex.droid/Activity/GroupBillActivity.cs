@@ -220,9 +220,10 @@ namespace GalreMex.droid
             }
             else if (res == "Delete")
             {
+                var lastSelected = selectedPersons;
                 selectedPersons = new List<int> { ConstProps.SelectedGroupBill };
                 await DeleteItem(false);
-                selectedPersons = null;
+                selectedPersons = lastSelected;
             }
             else if (res == "Paied")
             {

@@ -36,6 +36,7 @@ namespace GalreMex.droid.Libs
         {
             if (delay != 0) await Task.Delay(delay);
             var intent = new Intent(activity, Page);
+            intent.SetFlags(ActivityFlags.NewTask);
             activity.StartActivity(intent);
         }
         public static async void showLoading(Activity activity, View dialogView, int delay = 0)
@@ -316,7 +317,7 @@ namespace GalreMex.droid.Libs
             Button bTo = dialogView.FindViewById<Button>(Resource.Id.bsexTo);
             bTo.Text = typeTo.Name;
             EditText pricing = dialogView.FindViewById<EditText>(Resource.Id.etname);
-            pricing.Text = price.Price.ToString();
+            pricing.Text = price.Price.ToString(CultureInfo.InvariantCulture);
             bsex.Click += (o, e) =>
             {
                 if (moneyTypes.Count > 2)
@@ -373,11 +374,11 @@ namespace GalreMex.droid.Libs
             };
             pricing.AfterTextChanged += (o, e) =>
             {
-                if (pricing.Text == null || pricing.Text.Length == 0)
+                if (!Double.TryParse(pricing.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double rate))
                 {
                     resultText.Text = $"1 {typeFrom.Name} => 0 {typeTo.Name}";
                 }
-                else resultText.Text = $"1 {typeFrom.Name} =>  {Double.Parse(pricing.Text,CultureInfo.InvariantCulture).ToString("N2")} {typeTo.Name}";
+                else resultText.Text = $"1 {typeFrom.Name} =>  {rate.ToString("N2")} {typeTo.Name}";
             };
             resultText.Text = $"1 {typeFrom.Name} => {Double.Parse(pricing.Text, CultureInfo.InvariantCulture).ToString("N2")} {typeTo.Name}";
             bTo.Enabled = !isEdit;
@@ -389,9 +390,8 @@ namespace GalreMex.droid.Libs
             };
             bok.Click += (o, e) =>
             {
-                if (pricing.Text?.Length >= 1)
+                if (double.TryParse(pricing.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double num))
                 {
-                    double num = double.Parse(pricing.Text, CultureInfo.InvariantCulture);
                     if (num >= 0)
                     {
                         price.fk_from_moneyType_moneyPrice_id = typeFrom.Id;
@@ -458,7 +458,7 @@ namespace GalreMex.droid.Libs
             etPaiedDate.Enabled = chIspaid.Checked;
             bPType.Click += (o, e) =>
             {
-                curPType = moneyTypes.FirstOrDefault(m => m.Id < curPType.Id);
+                curPType = moneyTypes.ElementAtOrDefault(moneyTypes.IndexOf(curPType) + 1);
                 if (curPType == null) curPType = moneyTypes[0];
                 bPType.Text = curPType.Name;
                 GetResultPrise(resultText, etCount.Text, etPrise.Text, etDiscount.Text, (DiscountType)curDType, curPType);
@@ -495,7 +495,7 @@ namespace GalreMex.droid.Libs
             bok.Click += (o, e) =>
             {
                 DateTime paiedDate = DateTime.MinValue;
-                if (etName.Text?.Length >= 3 && etCount.Text?.Length >= 1 && etPrise.Text?.Length >= 1 && etDiscount.Text?.Length >= 1 && DateTime.TryParseExact(etBillDate.Text, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime createDate) && (!chIspaid.Checked || chIspaid.Checked && DateTime.TryParseExact(etPaiedDate.Text, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out paiedDate)))
+                if (etName.Text?.Length >= 3 && etCount.Text?.Length >= 1 && double.TryParse(etPrise.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _) && double.TryParse(etDiscount.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _) && DateTime.TryParseExact(etBillDate.Text, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime createDate) && (!chIspaid.Checked || chIspaid.Checked && DateTime.TryParseExact(etPaiedDate.Text, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out paiedDate)))
                 {
                     bill = MakeBill(bill.Id, ConstProps.SelectedPerson, ConstProps.SelectedGroupBill, etName.Text, etCount.Text, etPrise.Text, etDiscount.Text, (DiscountType)curDType, chIspaid.Checked, chIsdebit.Checked, createDate, paiedDate, curPType);
                     Resault = true;
@@ -589,8 +589,8 @@ namespace GalreMex.droid.Libs
                 fk_person_bill_id = person,
                 fk_billGroup_bill_id = gbill,
                 Count = int.Parse(count),
-                Price = double.Parse(prise,CultureInfo.InvariantCulture),
-                Discount = double.Parse(discount,CultureInfo.InvariantCulture),
+                Price = double.TryParse(prise, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double priceValue) ? priceValue : 0,
+                Discount = double.TryParse(discount, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double discountValue) ? discountValue : 0,
                 DiscountType = discountType,
                 IsPaied = isPaied,
                 IsDebt = isDebt,

@@ -95,7 +95,7 @@ namespace GalreMex.droid.Lib
                     
                 }
                 Task.Delay(100).Wait();
-                isChanging = false;
+                ConstProps.LastActivity.RunOnUiThread(() => isChanging = false);
             });
             return task;
         }

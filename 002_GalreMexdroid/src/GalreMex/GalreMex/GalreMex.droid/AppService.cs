@@ -53,6 +53,7 @@ namespace GalreMex.droid
                         }
                         catch
                         {
+                            isRunning = false;
                         }
                     }
                 }

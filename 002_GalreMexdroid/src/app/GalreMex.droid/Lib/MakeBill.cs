@@ -43,7 +43,7 @@ namespace GalreMex.droid.Lib
                     if (billParts != null)
                     {
                         rows += $"<tr><td class=\"t-center billtitle\" colspan=\"{totalSpan}\">{billParts.Title}</td></tr>";
-                        var gBills = personBills.Where(m => m.fk_billGroup_bill_id == gBillId && m.IsPaied == false).ToList();
+                        var gBills = personBills.Where(m => m.fk_billGroup_bill_id == gBillId).ToList();
                         foreach (var bIll in gBills)
                         {
                             counter2++;
