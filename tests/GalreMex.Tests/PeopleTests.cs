@@ -84,6 +84,7 @@ namespace GalreMex.Tests
             Gone("\"Carol\"");
             Do("wait 700", "tap txtFirst 2");
             Until("background #228B22");
+            // Selection off on a busy phone: the UI thread is slow to run what it is handed.
             Host.Run(() => { Do("tap textAction2"); Thread.Sleep(300); return 0; });
             Do("wait 500");
             Assert.DoesNotContain("background #228B22", Until("activity: Main\n"));
