@@ -38,7 +38,7 @@ namespace GalreMex.General
                         return item;
                     using (var file = new StreamReader(path))
                     {
-                        item = (T)JsonConvert.DeserializeObject(file.ReadToEnd(), typeof(T));
+                        item = JsonConvert.DeserializeObject<T>(file.ReadToEnd());
                     }
                     return item;
                 }

@@ -27,13 +27,13 @@ namespace GalreMex.Models
             var mType = mTypeRepo.Read(this.fk_moneyType_bill_id).Result;
             var discountTypeText = this.DiscountType == DiscountType.Cash ? mType?.Name : "%";
             var disPart = Discount == 0 ? "" : $" (-{Discount}{discountTypeText})";
-            var paied = IsPaied == true ? $" ({paiedText})" : "";
+            var paied = IsPaied ? $" ({paiedText})" : "";
             return $"{Price.ToString("N")} {mType?.Name} x {Count}{disPart} = {GetFinalPrice().ToString("N")} {mType?.Name}{paied}";
         }
 
         public double GetFinalPrice()
         {
-            var price = (Price) ;
+            var price = Price;
             price *= Count;
             if (IsDebt) price *= -1;
             var dPrice = this.DiscountType == DiscountType.Cash ? (IsDebt ? -Discount : Discount) : price * (Discount / 100f);

@@ -41,16 +41,16 @@ namespace GalreMex.Repo
             });
         }
 
-        public Task<BillGroup> Edit(BillGroup itemm)
+        public Task<BillGroup> Edit(BillGroup item)
         {
-            return Add(itemm);
+            return Add(item);
         }
 
-        public Task<bool> Delete(int personId, int gropuId)
+        public Task<bool> Delete(int personId, int groupId)
         {
             return Task.Run(() =>
             {
-                var path = GetGBPath(personId, gropuId);
+                var path = GetGBPath(personId, groupId);
                 if (Directory.Exists(path))
                 {
                     try
@@ -66,22 +66,22 @@ namespace GalreMex.Repo
             });
         }
 
-        public Task<BillGroup> Read(int personId, int gropuId)
+        public Task<BillGroup> Read(int personId, int groupId)
         {
             return Task.Run(() =>
             {
-                var path = GetGBInfoPath(personId, gropuId);
+                var path = GetGBInfoPath(personId, groupId);
                 var item = TextFunc.Read<BillGroup>(path);
                 if (item != null)
                 {
-                    item.Bills = Directory.GetFiles(GetGBPath(personId, gropuId)).Count() - 1;
+                    item.Bills = Directory.GetFiles(GetGBPath(personId, groupId)).Count() - 1;
                 }
                 return item;
             });
         }
 
-        public int GetBills(int personId, int gropuId) =>
-             new BillRepo().GetOpenBillGroup(personId, gropuId).Result.Count;
+        public int GetBills(int personId, int groupId) =>
+             new BillRepo().GetOpenBillGroup(personId, groupId).Result.Count;
 
         public Task<List<BillGroup>> ReadAll(int personId)
         {

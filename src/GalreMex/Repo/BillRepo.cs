@@ -102,23 +102,23 @@ namespace GalreMex.Repo
                     {
                         item.IsPaied = true;
                         item.PaiedTime = DateTime.Now;
-                        var task = Edit(item).Result;
+                        Edit(item).Wait();
                     }
                 }
             });
         }
 
-        public Task SetOneBillPaid(int personId, int groupId, int biiId)
+        public Task SetOneBillPaid(int personId, int groupId, int billId)
         {
                    
             return Task.Run(() =>
             {
-                var item = Read(personId, biiId, groupId).Result;                
+                var item = Read(personId, billId, groupId).Result;                
                     if (!item.IsPaied)
                     {
                         item.IsPaied = true;
                         item.PaiedTime = DateTime.Now;
-                        var task = Edit(item).Result;
+                        Edit(item).Wait();
                     }
                 
             });
