@@ -17,8 +17,8 @@ namespace GalreMex.droid
     public class BillActivity : Activity
     {
         TextView tvCal, tvSel, tvMenu, tvDel, tvAdd;
-        List<int> selectedPersons;
-        LinearLayout personLayout;
+        List<int> selectedBills;
+        LinearLayout billLayout;
 
         BillGroup gBill;
         protected override async void OnCreate(Bundle savedInstanceState)
@@ -44,9 +44,9 @@ namespace GalreMex.droid
             Finish();
         }
 
-        private void SetupFont(string userName)
+        private void SetupFont(string title)
         {
-            string name = userName.Length > 10 ? userName.Substring(0, 10) + "..." : userName;
+            string name = title.Length > 10 ? title.Substring(0, 10) + "..." : title;
             var tvBack = (TextView)FindViewById(Resource.Id.tvMainTitBack);
             ((TextView)FindViewById(Resource.Id.tvMainTit)).Text = name;
             tvBack.Typeface = ConstProps.font900;
@@ -80,13 +80,13 @@ namespace GalreMex.droid
         {
             RunOnUiThread(() =>
             {
-                ((LinearLayout)item.MainView).SetBackgroundColor(Color.DarkRed);
+                item.MainView.SetBackgroundColor(Color.DarkRed);
             });
             await EditItem((int)item.Data);
 
             RunOnUiThread(() =>
             {
-                ((LinearLayout)item.MainView).SetBackgroundColor(item.BackColor);
+                item.MainView.SetBackgroundColor(item.BackColor);
             });
         }
 
@@ -94,17 +94,17 @@ namespace GalreMex.droid
         {
             if (isSelected)
             {
-                if (!selectedPersons.Contains((int)item.Data))
-                    selectedPersons.Add((int)item.Data);
+                if (!selectedBills.Contains((int)item.Data))
+                    selectedBills.Add((int)item.Data);
             }
             else
             {
-                if (selectedPersons.Contains((int)item.Data))
-                    selectedPersons.Remove((int)item.Data);
+                if (selectedBills.Contains((int)item.Data))
+                    selectedBills.Remove((int)item.Data);
             }
 
-            tvCal.Enabled = selectedPersons?.Count > 0;
-            tvDel.Enabled = selectedPersons?.Count > 0;
+            tvCal.Enabled = selectedBills?.Count > 0;
+            tvDel.Enabled = selectedBills?.Count > 0;
         }
 
         private async void SetupItems()
@@ -126,15 +126,15 @@ namespace GalreMex.droid
                         OnLongPress = OnLongPress
                     };
                 }).ToList();
-                await ViewFuncs.AddItemToView(personLayout, itemViewModels);
+                await ViewFuncs.AddItemToView(billLayout, itemViewModels);
             }
             else
-                await ViewFuncs.AddItemToView(personLayout, new List<ItemViewModel>());
+                await ViewFuncs.AddItemToView(billLayout, new List<ItemViewModel>());
         }
 
         private void Setup()
         {
-            personLayout = (LinearLayout)FindViewById(Resource.Id.lilPersons);
+            billLayout = (LinearLayout)FindViewById(Resource.Id.lilPersons);
             tvCal = (TextView)FindViewById(Resource.Id.tvCal);
             tvSel = (TextView)FindViewById(Resource.Id.tvSel);
             tvMenu = (TextView)FindViewById(Resource.Id.tvMenu);
@@ -143,13 +143,13 @@ namespace GalreMex.droid
 
             tvCal.Click += async delegate
             {
-                tvCal.SetTextColor(Color.ParseColor("#cb5476"));
-                if (selectedPersons?.Count > 0)
+                tvCal.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
+                if (selectedBills?.Count > 0)
                 {
                     var det = await PagingLib.GetCalculateDetail(this, ConstProps.moneyTypes);
                     if (det != null)
                     {
-                        var bills = await ConstProps.billRepo.GetBills(selectedPersons, ConstProps.SelectedGroupBill, ConstProps.SelectedPerson);
+                        var bills = await ConstProps.billRepo.GetBills(selectedBills, ConstProps.SelectedGroupBill, ConstProps.SelectedPerson);
                         await ConstProps.ShowBill(det, bills);
                     }
                 }
@@ -165,7 +165,7 @@ namespace GalreMex.droid
 
             tvAdd.Click += async delegate
             {
-                tvAdd.SetTextColor(Color.ParseColor("#cb5476"));
+                tvAdd.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                 Bill chBill = await PagingLib.showAddBill(this, ConstProps.moneyTypes);
                 if (chBill != null)
                 {
@@ -177,7 +177,7 @@ namespace GalreMex.droid
 
             tvDel.Click += async delegate
             {
-                tvDel.SetTextColor(Color.ParseColor("#cb5476"));
+                tvDel.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                 await DeleteItem();
                 tvDel.SetTextColor(tvMenu.TextColors);
             };
@@ -185,15 +185,15 @@ namespace GalreMex.droid
 
             tvSel.Click += delegate
             {
-                if (selectedPersons == null)
+                if (selectedBills == null)
                 {
-                    selectedPersons = new List<int>();
-                    tvSel.SetTextColor(Color.ParseColor("#cb5476"));
+                    selectedBills = new List<int>();
+                    tvSel.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                     SetSelection(true);
                 }
                 else
                 {
-                    selectedPersons = null;
+                    selectedBills = null;
                     tvSel.SetTextColor(tvMenu.TextColors);
                     SetSelection(false);
                 }
@@ -207,7 +207,7 @@ namespace GalreMex.droid
         {
             RunOnUiThread(() =>
             {
-                ((LinearLayout)item.MainView).SetBackgroundColor(Color.DarkRed);
+                item.MainView.SetBackgroundColor(Color.DarkRed);
             });
 
             ConstProps.SelectedBill = (int)item.Data;
@@ -218,10 +218,10 @@ namespace GalreMex.droid
                     await EditItem((int)item.Data);
                     break;
                 case "Delete":
-                    var lastSelected = selectedPersons;
-                    selectedPersons = new List<int>() { ConstProps.SelectedBill };
+                    var lastSelected = selectedBills;
+                    selectedBills = new List<int>() { ConstProps.SelectedBill };
                     await DeleteItem(setSelection: false);
-                    selectedPersons = lastSelected;
+                    selectedBills = lastSelected;
                     break;
                 case "Paied":
                     if (await PagingLib.showConfirm(this, "Note", "Are you sure?"))
@@ -236,7 +236,7 @@ namespace GalreMex.droid
 
             RunOnUiThread(() =>
             {
-                ((LinearLayout)item.MainView).SetBackgroundColor(item.BackColor);
+                item.MainView.SetBackgroundColor(item.BackColor);
             });
         }
 
@@ -244,10 +244,9 @@ namespace GalreMex.droid
         {
             if (await PagingLib.showConfirm(this, "Note", "Are you sure?"))
             {
-                foreach (var item in selectedPersons)
+                foreach (var item in selectedBills)
                 {
-                    var rst = ConstProps.billRepo.Delete(ConstProps.SelectedPerson, item, gBill.Id).Result;
-                    if (rst)
+                    if (ConstProps.billRepo.Delete(ConstProps.SelectedPerson, item, gBill.Id).Result)
                     {
                         var index = ConstProps.bills.FindIndex(m => m.Id == item);
                         if (index > -1)

@@ -21,8 +21,8 @@ namespace GalreMex.droid
     {
         private TextView tvSel;
         private TextView tvMenu, tvDel, tvAdd;
-        private List<int> selectedPersons;
-        private LinearLayout personLayout;
+        private List<int> selectedTypes;
+        private LinearLayout typeLayout;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -64,10 +64,10 @@ namespace GalreMex.droid
             }
             else if (res == "Delete")
             {
-                var lastSelected = selectedPersons;
-                selectedPersons = new List<int> { ConstProps.SelectedPerson };
+                var lastSelected = selectedTypes;
+                selectedTypes = new List<int> { ConstProps.SelectedPerson };
                 await DeleteItem(false);
-                selectedPersons = lastSelected;
+                selectedTypes = lastSelected;
             }
             RunOnUiThread(() =>
             {
@@ -102,18 +102,18 @@ namespace GalreMex.droid
         {
             if (isSelected)
             {
-                if (!selectedPersons.Contains((int)item.Data))
-                    selectedPersons.Add((int)item.Data);
+                if (!selectedTypes.Contains((int)item.Data))
+                    selectedTypes.Add((int)item.Data);
             }
             else
             {
-                if (selectedPersons.Contains((int)item.Data))
-                    selectedPersons.Remove((int)item.Data);
+                if (selectedTypes.Contains((int)item.Data))
+                    selectedTypes.Remove((int)item.Data);
             }
 
 
 
-            tvDel.Enabled = selectedPersons?.Count > 0;
+            tvDel.Enabled = selectedTypes?.Count > 0;
         }
 
         private async void SetupItems()
@@ -131,15 +131,15 @@ namespace GalreMex.droid
                     OnSelect = OnSelectItem,
                     OnLongPress = OnLongPress
                 }).ToList();
-                await ViewFuncs.AddItemToView(personLayout, itemViewModels);
+                await ViewFuncs.AddItemToView(typeLayout, itemViewModels);
             }
             else
-                await ViewFuncs.AddItemToView(personLayout, new List<ItemViewModel>());
+                await ViewFuncs.AddItemToView(typeLayout, new List<ItemViewModel>());
         }
 
         private void Setup()
         {
-            personLayout = (LinearLayout)FindViewById(Resource.Id.lytMenuItems);
+            typeLayout = (LinearLayout)FindViewById(Resource.Id.lytMenuItems);
 
             tvSel = (TextView)FindViewById(Resource.Id.tvSel);
             tvMenu = (TextView)FindViewById(Resource.Id.tvMenu);
@@ -156,7 +156,7 @@ namespace GalreMex.droid
 
             tvAdd.Click += async (o, e) =>
            {
-               tvAdd.SetTextColor(Color.ParseColor("#cb5476"));
+               tvAdd.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                var typeName = await PagingLib.showAddItem(this, "");
                if (typeName != null)
                {
@@ -173,22 +173,22 @@ namespace GalreMex.droid
 
             tvDel.Click += async (o, e) =>
             {
-                tvDel.SetTextColor(Color.ParseColor("#cb5476"));
+                tvDel.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                 await DeleteItem(true);
                 tvDel.SetTextColor(tvMenu.TextColors);
             };
 
             tvSel.Click += (o, e) =>
           {
-              if (selectedPersons == null)
+              if (selectedTypes == null)
               {
-                  selectedPersons = new List<int>();
-                  tvSel.SetTextColor(Color.ParseColor("#cb5476"));
+                  selectedTypes = new List<int>();
+                  tvSel.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                   SetSelection(true);
               }
               else
               {
-                  selectedPersons = null;
+                  selectedTypes = null;
                   tvSel.SetTextColor(tvMenu.TextColors);
                   SetSelection(false);
               }
@@ -202,7 +202,7 @@ namespace GalreMex.droid
         {
             if (await PagingLib.showConfirm(this, "Note", "Are you sure?", "Cancel", "OK"))
             {
-                foreach (var item in selectedPersons)
+                foreach (var item in selectedTypes)
                 {
                     if (ConstProps.moneyTypeRepo.Delete(item).Result)
                     {

@@ -21,8 +21,8 @@ namespace GalreMex.droid
     {
         private TextView tvSel;
         private TextView tvMenu, tvDel, tvAdd;
-        private List<int> selectedPersons;
-        private LinearLayout personLayout;
+        private List<int> selectedPrices;
+        private LinearLayout priceLayout;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -74,10 +74,10 @@ namespace GalreMex.droid
             }
             else if (res == "Delete")
             {
-                var lastSelected = selectedPersons;
-                selectedPersons = new List<int> { ConstProps.SelectedPerson };
+                var lastSelected = selectedPrices;
+                selectedPrices = new List<int> { ConstProps.SelectedPerson };
                 await DeleteItem(false);
-                selectedPersons = lastSelected;
+                selectedPrices = lastSelected;
             }
             RunOnUiThread(() =>
             {
@@ -102,16 +102,16 @@ namespace GalreMex.droid
         {
             if (isSelected)
             {
-                if (!selectedPersons.Contains((int)item.Data))
-                    selectedPersons.Add((int)item.Data);
+                if (!selectedPrices.Contains((int)item.Data))
+                    selectedPrices.Add((int)item.Data);
             }
             else
             {
-                if (selectedPersons.Contains((int)item.Data))
-                    selectedPersons.Remove((int)item.Data);
+                if (selectedPrices.Contains((int)item.Data))
+                    selectedPrices.Remove((int)item.Data);
             }
 
-            tvDel.Enabled = selectedPersons?.Count > 0;
+            tvDel.Enabled = selectedPrices?.Count > 0;
         }
 
         private void SetupItems()
@@ -132,10 +132,10 @@ namespace GalreMex.droid
                         OnSelect = OnSelectItem,
                         OnLongPress = OnLongPress
                     }).ToList();
-                    await ViewFuncs.AddItemToView(personLayout, itemViewModels);
+                    await ViewFuncs.AddItemToView(priceLayout, itemViewModels);
                 }
                 else
-                    await ViewFuncs.AddItemToView(personLayout, new List<ItemViewModel>());
+                    await ViewFuncs.AddItemToView(priceLayout, new List<ItemViewModel>());
             });
         }
 
@@ -143,7 +143,7 @@ namespace GalreMex.droid
         string GetSubTitle(MoneyPrice m, MoneyType t2) => $"{m.Price.ToString("N2")} {t2?.Name}";
         private void Setup()
         {
-            personLayout = (LinearLayout)FindViewById(Resource.Id.lytMenuItems);
+            priceLayout = (LinearLayout)FindViewById(Resource.Id.lytMenuItems);
 
             tvSel = (TextView)FindViewById(Resource.Id.tvSel);
             tvMenu = (TextView)FindViewById(Resource.Id.tvMenu);
@@ -158,7 +158,7 @@ namespace GalreMex.droid
 
             tvAdd.Click += async (o, e) =>
            {
-               tvAdd.SetTextColor(Color.ParseColor("#cb5476"));
+               tvAdd.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                var res = await PagingLib.showAddPrice(this, ConstProps.moneyTypes);
                if (res != null)
                {
@@ -168,29 +168,29 @@ namespace GalreMex.droid
                        SetupItems();
                    }
                    else
-                       PagingLib.showAlert(this, "Error", $"Some error occurd!");
+                       PagingLib.showAlert(this, "Error", "Some error occurd!");
                }
                tvAdd.SetTextColor(tvMenu.TextColors);
            };
 
             tvDel.Click += async (o, e) =>
             {
-                tvDel.SetTextColor(Color.ParseColor("#cb5476"));
+                tvDel.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                 await DeleteItem(true);
                 tvDel.SetTextColor(tvMenu.TextColors);
             };
 
             tvSel.Click += (o, e) =>
           {
-              if (selectedPersons == null)
+              if (selectedPrices == null)
               {
-                  selectedPersons = new List<int>();
-                  tvSel.SetTextColor(Color.ParseColor("#cb5476"));
+                  selectedPrices = new List<int>();
+                  tvSel.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                   SetSelection(true);
               }
               else
               {
-                  selectedPersons = null;
+                  selectedPrices = null;
                   tvSel.SetTextColor(tvMenu.TextColors);
                   SetSelection(false);
               }
@@ -204,7 +204,7 @@ namespace GalreMex.droid
         {
             if (await PagingLib.showConfirm(this, "Note", "Are you sure?", "Cancel", "OK"))
             {
-                foreach (var item in selectedPersons)
+                foreach (var item in selectedPrices)
                 {
                     if (ConstProps.moneyPriceRepo.Delete(item).Result)
                     {

@@ -30,8 +30,8 @@ namespace GalreMex.droid
         TextView tvMenu;
         TextView tvDel;
         TextView tvAdd;
-        List<int> selectedPersons;
-        LinearLayout personLayout;
+        List<int> selectedGroups;
+        LinearLayout groupLayout;
         Person person;
 
         protected override async void OnCreate(Bundle savedInstanceState)
@@ -81,7 +81,7 @@ namespace GalreMex.droid
         {
             RunOnUiThread(() =>
             {
-                ((LinearLayout)item.MainView).SetBackgroundColor(Android.Graphics.Color.DarkRed);
+                item.MainView.SetBackgroundColor(Android.Graphics.Color.DarkRed);
                 ConstProps.SelectedGroupBill = (int)item.Data;
                 PagingLib.changeActivity(this, typeof(BillActivity), paging.back);
                 Finish();
@@ -91,16 +91,16 @@ namespace GalreMex.droid
         {
             if (isSelected)
             {
-                if (!selectedPersons.Contains((int)item.Data))
-                    selectedPersons.Add((int)item.Data);
+                if (!selectedGroups.Contains((int)item.Data))
+                    selectedGroups.Add((int)item.Data);
             }
             else
             {
-                if (selectedPersons.Contains((int)item.Data))
-                    selectedPersons.Remove((int)item.Data);
+                if (selectedGroups.Contains((int)item.Data))
+                    selectedGroups.Remove((int)item.Data);
             }
-            tvCal.Enabled = selectedPersons?.Count > 0;
-            tvDel.Enabled = selectedPersons?.Count > 0;
+            tvCal.Enabled = selectedGroups?.Count > 0;
+            tvDel.Enabled = selectedGroups?.Count > 0;
         }
 
         async void SetupItems()
@@ -118,10 +118,10 @@ namespace GalreMex.droid
                     OnLongPress = OnLongPress
                 }).ToList();
 
-                await ViewFuncs.AddItemToView(personLayout, itemViewModels);
+                await ViewFuncs.AddItemToView(groupLayout, itemViewModels);
             }
             else
-                await ViewFuncs.AddItemToView(personLayout, new List<ItemViewModel>());
+                await ViewFuncs.AddItemToView(groupLayout, new List<ItemViewModel>());
 
         }
         string GetBillGroup(BillGroup billGroup)
@@ -131,7 +131,7 @@ namespace GalreMex.droid
 
         void Setup()
         {
-            personLayout = (LinearLayout)FindViewById(Resource.Id.personLayout);
+            groupLayout = (LinearLayout)FindViewById(Resource.Id.personLayout);
             tvCal = (TextView)FindViewById(Resource.Id.textAction1);
             tvSel = (TextView)FindViewById(Resource.Id.textAction2);
             tvMenu = (TextView)FindViewById(Resource.Id.textAction3);
@@ -140,13 +140,13 @@ namespace GalreMex.droid
 
             tvCal.Click += async (o, e) =>
             {
-                tvCal.SetTextColor(Color.ParseColor("#cb5476"));
-                if (selectedPersons?.Count > 0)
+                tvCal.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
+                if (selectedGroups?.Count > 0)
                 {
                     var det = await PagingLib.GetCalculateDetail(this, ConstProps.moneyTypes);
                     if (det != null)
                     {
-                        var bills = await ConstProps.billGoupRepo.GetBills(selectedPersons, ConstProps.SelectedPerson, ConstProps.billRepo);
+                        var bills = await ConstProps.billGoupRepo.GetBills(selectedGroups, ConstProps.SelectedPerson, ConstProps.billRepo);
                         await ConstProps.ShowBill(det, bills);
                     }
                 }
@@ -160,7 +160,7 @@ namespace GalreMex.droid
             };
             tvAdd.Click += async (o, e) =>
             {
-                tvAdd.SetTextColor(Color.ParseColor("#cb5476"));
+                tvAdd.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                 var groupName = await PagingLib.showAddItem(this, "");
 
                 if (groupName != null)
@@ -174,22 +174,22 @@ namespace GalreMex.droid
             };
             tvDel.Click += async (o, e) =>
             {
-                tvDel.SetTextColor(Color.ParseColor("#cb5476"));
+                tvDel.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                 await DeleteItem();
 
                 tvDel.SetTextColor(tvMenu.TextColors);
             };
             tvSel.Click += (o, e) =>
             {
-                if (selectedPersons == null)
+                if (selectedGroups == null)
                 {
-                    selectedPersons = new List<int>();
-                    tvSel.SetTextColor(Color.ParseColor("#cb5476"));
+                    selectedGroups = new List<int>();
+                    tvSel.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                     SetSelection(true);
                 }
                 else
                 {
-                    selectedPersons = null;
+                    selectedGroups = null;
                     tvSel.SetTextColor(tvMenu.TextColors);
                     SetSelection(false);
                 }
@@ -202,7 +202,7 @@ namespace GalreMex.droid
         {
             RunOnUiThread(() =>
             {
-                ((LinearLayout)item.MainView).SetBackgroundColor(Android.Graphics.Color.DarkRed);
+                item.MainView.SetBackgroundColor(Android.Graphics.Color.DarkRed);
             });
             ConstProps.SelectedGroupBill = (int)item.Data;
             var res = await PagingLib.showLongPressMenu(this);
@@ -220,10 +220,10 @@ namespace GalreMex.droid
             }
             else if (res == "Delete")
             {
-                var lastSelected = selectedPersons;
-                selectedPersons = new List<int> { ConstProps.SelectedGroupBill };
+                var lastSelected = selectedGroups;
+                selectedGroups = new List<int> { ConstProps.SelectedGroupBill };
                 await DeleteItem(false);
-                selectedPersons = lastSelected;
+                selectedGroups = lastSelected;
             }
             else if (res == "Paied")
             {
@@ -237,7 +237,7 @@ namespace GalreMex.droid
             }
                 RunOnUiThread(() =>
                 {
-                    ((LinearLayout)item.MainView).SetBackgroundColor(Android.Graphics.Color.White);
+                    item.MainView.SetBackgroundColor(Android.Graphics.Color.White);
                 });
         }
 
@@ -246,10 +246,9 @@ namespace GalreMex.droid
             var isOk = await PagingLib.showConfirm(this, "Note", "Are you sure?");
             if (isOk)
             {
-                foreach (var item in selectedPersons)
+                foreach (var item in selectedGroups)
                 {
-                    var res = ConstProps.billGoupRepo.Delete(person.Id, item);
-                    if (res.Result)
+                    if (ConstProps.billGoupRepo.Delete(person.Id, item).Result)
                     {
                         var index = ConstProps.billGroups.FindIndex(m => m.Id == item);
                         if (index > -1)

@@ -100,7 +100,7 @@ namespace GalreMex.droid
         {
             RunOnUiThread(() =>
             {
-                ((LinearLayout)item.MainView).SetBackgroundColor(Android.Graphics.Color.DarkRed);
+                item.MainView.SetBackgroundColor(Android.Graphics.Color.DarkRed);
                 ConstProps.SelectedPerson = (int)item.Data;
                 PagingLib.changeActivity(this, typeof(GroupBillActivity), paging.back);
                 Finish();
@@ -111,7 +111,7 @@ namespace GalreMex.droid
         {
             RunOnUiThread(() =>
             {
-                ((LinearLayout)item.MainView).SetBackgroundColor(Android.Graphics.Color.DarkRed);
+                item.MainView.SetBackgroundColor(Android.Graphics.Color.DarkRed);
             });
             ConstProps.SelectedPerson = (int)item.Data;
             var res = await PagingLib.showLongPressMenu(this);
@@ -147,7 +147,7 @@ namespace GalreMex.droid
             }
             RunOnUiThread(() =>
             {
-                ((LinearLayout)item.MainView).SetBackgroundColor(Android.Graphics.Color.White);
+                item.MainView.SetBackgroundColor(Android.Graphics.Color.White);
             });
         }
 
@@ -178,7 +178,7 @@ namespace GalreMex.droid
 
             tvCal.Click += async (o, e) =>
             {
-                tvCal.SetTextColor(Color.ParseColor("#cb5476"));
+                tvCal.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                 if (selectedPersons?.Count > 0)
                 {
                     var det = await PagingLib.GetCalculateDetail(this, ConstProps.moneyTypes);
@@ -200,7 +200,7 @@ namespace GalreMex.droid
 
             tvAdd.Click += async (o, e) =>
             {
-                tvAdd.SetTextColor(Color.ParseColor("#cb5476"));
+                tvAdd.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                 var person = await PagingLib.showAddPerson(this, null);
 
                 if (person != null)
@@ -218,7 +218,7 @@ namespace GalreMex.droid
             };
             tvDel.Click += async (o, e) =>
             {
-                tvDel.SetTextColor(Color.ParseColor("#cb5476"));
+                tvDel.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                 await DeleteItem();
 
                 tvDel.SetTextColor(tvMenu.TextColors);
@@ -228,7 +228,7 @@ namespace GalreMex.droid
                 if (selectedPersons == null)
                 {
                     selectedPersons = new List<int>();
-                    tvSel.SetTextColor(Color.ParseColor("#cb5476"));
+                    tvSel.SetTextColor(Color.ParseColor(ConstProps.SelectedColor));
                     SetSelection(true);
                 }
                 else
@@ -250,8 +250,7 @@ namespace GalreMex.droid
             {
                 foreach (var item in selectedPersons)
                 {
-                    var Deleted = ConstProps.personRepo.Delete(item);
-                    if(Deleted.Result)
+                    if (ConstProps.personRepo.Delete(item).Result)
                     {
                         var index = ConstProps.persons.FindIndex(m => m.Id == item);
                         if (index > -1)
