@@ -87,8 +87,7 @@ namespace GalreMex.droid
 
             NotificationCompat.Builder notificationCompat = new NotificationCompat.Builder(this, NOTIFICATION_CHANNEL_ID);
             var pendingIntent = ShowMainActivity();
-            Android.App.Notification notification = null;
-            notification = notificationCompat
+            Android.App.Notification notification = notificationCompat
                 .SetContentTitle(message)
                .SetSmallIcon(Resource.Drawable.icon)
                .SetContentIntent(pendingIntent)

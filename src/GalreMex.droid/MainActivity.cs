@@ -26,7 +26,7 @@ namespace GalreMex.droid
     [Activity(Label = "@string/app_name", Theme = "@style/AppTheme", MainLauncher = true, ScreenOrientation = ScreenOrientation.Portrait)]
     public class MainActivity : Android.Support.V7.App.AppCompatActivity
     {
-        private readonly string[] PermissionsGroupLocation =
+        private readonly string[] RequiredPermissions =
     {
             Manifest.Permission.WriteExternalStorage,
             Manifest.Permission.ReadExternalStorage,
@@ -35,7 +35,7 @@ namespace GalreMex.droid
                             };
 
 
-        private const int RequestLocationId = 0;
+        private const int RequestPermissionsId = 0;
         bool isRequested = false;
 
         bool canStart = false;
@@ -46,7 +46,7 @@ namespace GalreMex.droid
             Xamarin.Essentials.Platform.Init(this, savedInstanceState);
             try
             {
-                RequestPermissions(PermissionsGroupLocation, RequestLocationId);
+                RequestPermissions(RequiredPermissions, RequestPermissionsId);
             }
             catch
             {
@@ -64,13 +64,13 @@ namespace GalreMex.droid
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
         {
             Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
-            if (grantResults.Count(m => (int)m == (int)Android.Content.PM.Permission.Denied) < 3)
+            if (grantResults.Count(m => m == Android.Content.PM.Permission.Denied) < 3)
                 canStart = true;
             isRequested = true;
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
 
-        private async Task SHowError()
+        private async Task ShowError()
         {
             await PagingLib.showAlert(this, "Error", "Some error occurd!");
             Finish();
@@ -82,7 +82,7 @@ namespace GalreMex.droid
                 await Task.Delay(100);
             await Task.Delay(500);
             if (!canStart)
-                await SHowError();
+                await ShowError();
             else
             {
                 if (await ConstProps.LoadProps())
@@ -98,7 +98,7 @@ namespace GalreMex.droid
                     Finish();
                 }
                 else
-                    await SHowError();
+                    await ShowError();
             }
         }
     }

@@ -18,7 +18,7 @@ namespace GalreMex.droid
     public class ResultHtml : Activity
     {
         WebView wv;
-        Button bb, bprint;
+        Button bback, bprint;
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -40,15 +40,15 @@ namespace GalreMex.droid
         async void Setup()
         {
             wv = FindViewById<WebView>(Resource.Id.webView1);
-            bb = FindViewById<Button>(Resource.Id.backbtn);
+            bback = FindViewById<Button>(Resource.Id.backbtn);
             bprint = FindViewById<Button>(Resource.Id.printbtn);
 
-            bb.Click += delegate { BackPage(); };
+            bback.Click += delegate { BackPage(); };
             bprint.Click += delegate
             {
-                var dd = DateTime.Now;
+                var now = DateTime.Now;
                 var file = System.IO.Path.Combine(Lib.ConstProps.DownloadPath,
-                  "bill-" + dd.ToString("dd.MM.yyyy.HH.mm.ss") + ".pdf");
+                  "bill-" + now.ToString("dd.MM.yyyy.HH.mm.ss") + ".pdf");
                 try
                 {
                     if (System.IO.File.Exists(file)) System.IO.File.Delete(file);
@@ -59,7 +59,7 @@ namespace GalreMex.droid
                 {
                     PrintManager printManager = (PrintManager)GetSystemService(Context.PrintService);
                     PrintDocumentAdapter printAdapter = wv.CreatePrintDocumentAdapter(file);
-                    PrintJob printJob = printManager.Print("MyPrintJob", printAdapter, new PrintAttributes.Builder().Build());
+                    printManager.Print("MyPrintJob", printAdapter, new PrintAttributes.Builder().Build());
                 }
                 catch
                 {
