@@ -43,7 +43,7 @@ namespace GalreMex.droid.Lib
         public const string SelectedColor = "#cb5476";
         public const string NormalColor = "#555555";
 
-        #region daef
+        #region selection
         public static int SelectedPerson { get; set; }
         public static int SelectedGroupBill { get; set; }
         public static int SelectedBill { get; set; }
@@ -132,15 +132,15 @@ namespace GalreMex.droid.Lib
         public static double GetConvertPrise(double prise, int fromType, int toType)
         {
             var m = moneyPrices.FirstOrDefault(x => x.fk_from_moneyType_moneyPrice_id == fromType && x.fk_to_moneyType_moneyPrice_id == toType);
-            var isTrue = true;
+            var isDirect = true;
             if (m == null)
             {
                 m = moneyPrices.FirstOrDefault(x => x.fk_from_moneyType_moneyPrice_id == toType && x.fk_to_moneyType_moneyPrice_id == fromType);
-                isTrue = false;
+                isDirect = false;
             }
             if (m == null)
                 return 0;
-            double rate = isTrue ? m.Price : 1 / m.Price;
+            double rate = isDirect ? m.Price : 1 / m.Price;
             return prise * rate;
         }
 

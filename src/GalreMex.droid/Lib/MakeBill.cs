@@ -44,19 +44,19 @@ namespace GalreMex.droid.Lib
                     {
                         rows += $"<tr><td class=\"t-center billtitle\" colspan=\"{totalSpan}\">{billParts.Title}</td></tr>";
                         var gBills = personBills.Where(m => m.fk_billGroup_bill_id == gBillId).ToList();
-                        foreach (var bIll in gBills)
+                        foreach (var bill in gBills)
                         {
                             counter2++;
-                            var type = typeRepo.Read(bIll.fk_moneyType_bill_id).Result;
-                            var discountType = bIll.DiscountType == DiscountType.Cash ? type.Name : "%";
-                            string discount = bIll.Discount == 0 ? "0" : $"-{bIll.Discount}{discountType}";
+                            var type = typeRepo.Read(bill.fk_moneyType_bill_id).Result;
+                            var discountType = bill.DiscountType == DiscountType.Cash ? type.Name : "%";
+                            string discount = bill.Discount == 0 ? "0" : $"-{bill.Discount}{discountType}";
                             rows += "<tr>";
                             rows += $"<td>{counter2}</td>";
-                            rows += $"<td>{bIll.Title}</td>";
-                            rows += $"<td>{bIll.Price.ToString("N2")}{type.Name}</td>";
-                            rows += $"<td>{bIll.Count}</td>";
+                            rows += $"<td>{bill.Title}</td>";
+                            rows += $"<td>{bill.Price.ToString("N2")}{type.Name}</td>";
+                            rows += $"<td>{bill.Count}</td>";
                             rows += $"<td>{discount}</td>";
-                            rows += $"<td>{bIll.GetFinalPrice().ToString("N2")}{type.Name}</td>";
+                            rows += $"<td>{bill.GetFinalPrice().ToString("N2")}{type.Name}</td>";
                             rows += "</tr>";
                         }
                     }
@@ -64,7 +64,7 @@ namespace GalreMex.droid.Lib
                 }
                 GetTotalHtml(typeRepo, personBills, finalType, rowSpan, out string firstPrise, out string allPrise, out string allRows, out string otherDetails, out string color);
 
-                string personTable = GalreMex.droid.Lib.Media.ReadMedia.MakePerson(counter.ToString() + "- " + person.Name, color, rows, firstPrise,
+                string personTable = ReadMedia.MakePerson(counter.ToString() + "- " + person.Name, color, rows, firstPrise,
                     allPrise, allRows, otherDetails, words);
 
                 body.Add(personTable);
@@ -75,13 +75,13 @@ namespace GalreMex.droid.Lib
             {
                 GetTotalHtml(typeRepo, bills, finalType, rowSpan, out string firstP,
                      out string allp, out string allRow, out string detailPrise, out string colorTotal);
-                var totalPart = GalreMex.droid.Lib.Media.ReadMedia.MakeTotal(string.Join("", totalRow), allp, colorTotal, words);
+                var totalPart = ReadMedia.MakeTotal(string.Join("", totalRow), allp, colorTotal, words);
 
-                return GalreMex.droid.Lib.Media.ReadMedia.MakeBill(allBody + totalPart,
+                return ReadMedia.MakeBill(allBody + totalPart,
                     words.CreateDate + ": " + GetDate(DateTime.Now, words.Type),
                     words);
             }
-            return GalreMex.droid.Lib.Media.ReadMedia.MakeBill(allBody, words.CreateDate + ": " + GetDate(DateTime.Now, words.Type), words);
+            return ReadMedia.MakeBill(allBody, words.CreateDate + ": " + GetDate(DateTime.Now, words.Type), words);
         }
 
 
@@ -133,23 +133,23 @@ namespace GalreMex.droid.Lib
                         head.Add(words.NewPart);
 
                         var gBills = addPaied ? personBills.Where(m => m.fk_billGroup_bill_id == gBillId).ToList() : personBills.Where(m => m.fk_billGroup_bill_id == gBillId && m.IsPaied == false).ToList();
-                        foreach (var bIll in gBills)
+                        foreach (var bill in gBills)
                         {
                             counter2++;
-                            string dateText = addDate ? " (" + GetDate(bIll.CreationTime, words.Type) + ")" : "";
-                            head.Add($"{counter}.{counter2}- {bIll.Title}{dateText}:");
-                            head.Add(bIll.GetSubTitle(typeRepo, words.Paid) ?? "");
+                            string dateText = addDate ? " (" + GetDate(bill.CreationTime, words.Type) + ")" : "";
+                            head.Add($"{counter}.{counter2}- {bill.Title}{dateText}:");
+                            head.Add(bill.GetSubTitle(typeRepo, words.Paid) ?? "");
                             head.Add(words.NewLine);
                         }
 
                         head.Add(words.TotalPrise + " " + billParts.Title + ": " +
                             await GetTotal(typeRepo, gBills, finalType));
 
-                        var totalPAid = gBills.Where(m => m.IsPaied == true).ToList();
-                        if (totalPAid.Count > 0)
+                        var totalPaid = gBills.Where(m => m.IsPaied == true).ToList();
+                        if (totalPaid.Count > 0)
                         {
                             head.Add(words.Paid + ": " +
-                                    await GetTotal(typeRepo, totalPAid, finalType));
+                                    await GetTotal(typeRepo, totalPaid, finalType));
 
                             var totalNotPaied = gBills.Where(m => m.IsPaied == false).ToList();
                             head.Add(words.Rest + ": " +
@@ -164,10 +164,10 @@ namespace GalreMex.droid.Lib
                     head[head.Count() - 1] = words.EndPay;
                     head.Add(words.TotalPrise + " " + person.Name + ": " +
                         await GetTotal(typeRepo, personBills, finalType));
-                    var totalPAid = personBills.Where(m => m.IsPaied == true).ToList();
-                    if (totalPAid.Count > 0)
+                    var totalPaid = personBills.Where(m => m.IsPaied == true).ToList();
+                    if (totalPaid.Count > 0)
                     {
-                        head.Add(words.Paid + ": " + await GetTotal(typeRepo, totalPAid, finalType));
+                        head.Add(words.Paid + ": " + await GetTotal(typeRepo, totalPaid, finalType));
 
                         var totalNotPaied = personBills.Where(m => m.IsPaied == false).ToList();
                         head.Add(words.Rest + ": " +
@@ -191,10 +191,10 @@ namespace GalreMex.droid.Lib
 
                 head.Add(words.EndPay);
                 head.Add(words.TotalPrise + " " + words.Bill + ": " + await GetTotal(typeRepo, bills, finalType));
-                var totalPAid = bills.Where(m => m.IsPaied == true).ToList();
-                if (totalPAid.Count > 0)
+                var totalPaid = bills.Where(m => m.IsPaied == true).ToList();
+                if (totalPaid.Count > 0)
                 {
-                    head.Add(words.Paid + ": " + await GetTotal(typeRepo, totalPAid, finalType));
+                    head.Add(words.Paid + ": " + await GetTotal(typeRepo, totalPaid, finalType));
                     var totalNotPaied = bills.Where(m => m.IsPaied == false).ToList();
                     head.Add(words.Rest + ": " +
                         await GetTotal(typeRepo, totalNotPaied, finalType));

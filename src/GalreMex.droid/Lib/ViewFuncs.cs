@@ -22,12 +22,12 @@ namespace GalreMex.droid.Lib
                 foreach (var item in items)
                 {
                     string title = item.Title.Length > 21 ? item.Title.Substring(0, 21) + "..." : item.Title;
-                    var dialogView = ConstProps.LastActivity.LayoutInflater.Inflate(Resource.Layout.adapter_items, null);
+                    var itemView = ConstProps.LastActivity.LayoutInflater.Inflate(Resource.Layout.adapter_items, null);
                     
-                    item.MainView = dialogView;
-                    dialogView.SetBackgroundColor(item.BackColor);
-                    dialogView.Click += (o, e) => itemClicked(o, item);
-                    dialogView.LongClick += (o, e) =>
+                    item.MainView = itemView;
+                    itemView.SetBackgroundColor(item.BackColor);
+                    itemView.Click += (o, e) => itemClicked(o, item);
+                    itemView.LongClick += (o, e) =>
                     {
                         if (item.CanSelect)
                         {
@@ -36,15 +36,15 @@ namespace GalreMex.droid.Lib
                         }
                         item.OnLongPress?.Invoke(item);
                     };
-                    dialogView.FindViewById<ImageView>(Resource.Id.imgIns).SetImageResource(item.PictureResource);
-                    dialogView.FindViewById<TextView>(Resource.Id.txtFirst).Text = title;
-                    dialogView.FindViewById<TextView>(Resource.Id.txtSecond).Text = item.Subtitle;
-                    var checkb = dialogView.FindViewById<CheckBox>(Resource.Id.checkBox);
+                    itemView.FindViewById<ImageView>(Resource.Id.imgIns).SetImageResource(item.PictureResource);
+                    itemView.FindViewById<TextView>(Resource.Id.txtFirst).Text = title;
+                    itemView.FindViewById<TextView>(Resource.Id.txtSecond).Text = item.Subtitle;
+                    var checkb = itemView.FindViewById<CheckBox>(Resource.Id.checkBox);
                     checkb.CheckedChange += (o, e) => itemClicked(o, item);
                     item.CheckBoxLayout = checkb;
                     checkb.Visibility = Android.Views.ViewStates.Invisible;
                     checkb.Checked = false;
-                    ConstProps.LastActivity.RunOnUiThread(() => linear.AddView(dialogView));
+                    ConstProps.LastActivity.RunOnUiThread(() => linear.AddView(itemView));
                     
                     
                 }
@@ -65,9 +65,9 @@ namespace GalreMex.droid.Lib
                 }
                 data.IsSelected = !data.IsSelected;
                 if (data.IsSelected)
-                    ((View)data.MainView).SetBackgroundColor(Color.ForestGreen);
+                    data.MainView.SetBackgroundColor(Color.ForestGreen);
                 else
-                    ((View)data.MainView).SetBackgroundColor(data.BackColor);
+                    data.MainView.SetBackgroundColor(data.BackColor);
                 data.OnSelect?.Invoke(data, data.IsSelected);
                 return;
             }

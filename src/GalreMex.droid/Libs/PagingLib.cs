@@ -32,12 +32,12 @@ namespace GalreMex.droid.Libs
             var intent = new Intent(activity, Page);
             activity.StartActivity(intent);
         }
-        public static async void changeActivity(Android.App.Service activity, Type Page, int delay = 5000)
+        public static async void changeActivity(Android.App.Service service, Type Page, int delay = 5000)
         {
             if (delay != 0) await Task.Delay(delay);
-            var intent = new Intent(activity, Page);
+            var intent = new Intent(service, Page);
             intent.SetFlags(ActivityFlags.NewTask);
-            activity.StartActivity(intent);
+            service.StartActivity(intent);
         }
         public static async void showLoading(Activity activity, View dialogView, int delay = 0)
         {
@@ -49,7 +49,7 @@ namespace GalreMex.droid.Libs
             alertDialog.SetView(dialogView);
             alertDialog.Show();
         }
-        public static async Task<bool> showConfirm(Activity activity, String title = "Note", String message = "Are you sure?", String Cancel = "Cancel", String ok = "OK", int delay = 0)
+        public static async Task<bool> showConfirm(Activity activity, String title = "Note", String message = "Are you sure?", String cancel = "Cancel", String ok = "OK", int delay = 0)
         {
             if (isDialogShowing) removeDialog();
             isDialogShowing = true;
@@ -66,7 +66,7 @@ namespace GalreMex.droid.Libs
             TextView tvmessage = dialogView.FindViewById<TextView>(Resource.Id.tvmessage);
             tvmessage.Text = message;
             Button bcancel = dialogView.FindViewById<Button>(Resource.Id.bcancel);
-            bcancel.Text = Cancel;
+            bcancel.Text = cancel;
             Button bok = dialogView.FindViewById<Button>(Resource.Id.bok);
             bok.Text = ok;
 
@@ -154,34 +154,34 @@ namespace GalreMex.droid.Libs
             alertDialog.SetCanceledOnTouchOutside(false);
             alertDialog.SetView(dialogView);
             alertDialog.Show();
-            Button bpeople = dialogView.FindViewById<Button>(Resource.Id.bPeople);
-            Button bmtype = dialogView.FindViewById<Button>(Resource.Id.bMoneyType);
-            Button bmvalue = dialogView.FindViewById<Button>(Resource.Id.bMoneyValue);
+            Button bedit = dialogView.FindViewById<Button>(Resource.Id.bPeople);
+            Button bpaid = dialogView.FindViewById<Button>(Resource.Id.bMoneyType);
+            Button bdelete = dialogView.FindViewById<Button>(Resource.Id.bMoneyValue);
             Button bcancel = dialogView.FindViewById<Button>(Resource.Id.bcancel);
             bcancel.Click += (o, e) =>
             {
                 Resault = false;
                 removeDialog();
             };
-            bpeople.Click += (o, e) =>
+            bedit.Click += (o, e) =>
             {
                 Resault = true;
                 resMenu = "Edit";
                 removeDialog();
             };
-            bmtype.Click += (o, e) =>
+            bpaid.Click += (o, e) =>
             {
                 Resault = true;
                 resMenu = "Paied";
                 removeDialog();
             };
-            bmvalue.Click += (o, e) =>
+            bdelete.Click += (o, e) =>
             {
                 Resault = true;
                 resMenu = "Delete";
                 removeDialog();
             };
-            bmtype.Visibility = hasPaidItem ? ViewStates.Visible : ViewStates.Gone;
+            bpaid.Visibility = hasPaidItem ? ViewStates.Visible : ViewStates.Gone;
             return await Task.Run(async () =>
             {
                 while (isDialogShowing)
@@ -312,13 +312,13 @@ namespace GalreMex.droid.Libs
             TextView resultText = dialogView.FindViewById<TextView>(Resource.Id.tvResult);
             Button bcancel = dialogView.FindViewById<Button>(Resource.Id.bcancel);
             Button bok = dialogView.FindViewById<Button>(Resource.Id.bok);
-            Button bsex = dialogView.FindViewById<Button>(Resource.Id.bsex);
-            bsex.Text = typeFrom.Name;
+            Button bFrom = dialogView.FindViewById<Button>(Resource.Id.bsex);
+            bFrom.Text = typeFrom.Name;
             Button bTo = dialogView.FindViewById<Button>(Resource.Id.bsexTo);
             bTo.Text = typeTo.Name;
             EditText pricing = dialogView.FindViewById<EditText>(Resource.Id.etname);
             pricing.Text = price.Price.ToString(CultureInfo.InvariantCulture);
-            bsex.Click += (o, e) =>
+            bFrom.Click += (o, e) =>
             {
                 if (moneyTypes.Count > 2)
                 {
@@ -342,7 +342,7 @@ namespace GalreMex.droid.Libs
                     }
                     else justTwo = false;
                 }
-                bsex.Text = typeFrom.Name;
+                bFrom.Text = typeFrom.Name;
                 pricing.Text = pricing.Text;
             };
             bTo.Click += (o, e) =>
@@ -365,7 +365,7 @@ namespace GalreMex.droid.Libs
                     if (!justTwo)
                     {
                         justTwo = true;
-                        bsex.PerformClick();
+                        bFrom.PerformClick();
                     }
                     else justTwo = false;
                 }
@@ -382,7 +382,7 @@ namespace GalreMex.droid.Libs
             };
             resultText.Text = $"1 {typeFrom.Name} => {Double.Parse(pricing.Text, CultureInfo.InvariantCulture).ToString("N2")} {typeTo.Name}";
             bTo.Enabled = !isEdit;
-            bsex.Enabled = !isEdit;
+            bFrom.Enabled = !isEdit;
             bcancel.Click += (o, e) =>
             {
                 Resault = false;
@@ -446,7 +446,7 @@ namespace GalreMex.droid.Libs
             EditText etPaiedDate = dialogView.FindViewById<EditText>(Resource.Id.etPaiedDate);
             etPaiedDate.Text = bill.PaiedTime == DateTime.MinValue ? "" : bill.PaiedTime.ToString("dd.MM.yyyy");
             EditText etCount = dialogView.FindViewById<EditText>(Resource.Id.etCount);
-            etCount.Text = bill.Count.ToString(); ;
+            etCount.Text = bill.Count.ToString();
             EditText etPrise = dialogView.FindViewById<EditText>(Resource.Id.etPrise);
             etPrise.Text = bill.Price.ToString().Replace(",", ".");
             EditText etDiscount = dialogView.FindViewById<EditText>(Resource.Id.etDiscount);
@@ -540,8 +540,7 @@ namespace GalreMex.droid.Libs
             {
                 typeIndex++;
                 if (typeIndex >= moneyTypes.Count) typeIndex = 0;
-                MoneyType m = moneyTypes[typeIndex];
-                type = m;
+                type = moneyTypes[typeIndex];
                 btype.Text = type.Name;
             };
             bcancel.Click += (o, e) =>

@@ -17,32 +17,32 @@ namespace GalreMex.droid.Lib.Media
             return SetWords(file, words);
 
         }
-        public static string MakeTotal(string detai, string allPrise, string color, IBillWords words)
+        public static string MakeTotal(string detail, string allPrise, string color, IBillWords words)
         {
             var file = getFile("Total.html");
-            file = file.Replace("@detai", detai);
+            file = file.Replace("@detai", detail);
             file = file.Replace("@allPrise", allPrise);
             file = file.Replace("@color", color);
             return SetWords(file, words);
         }
-        public static string MakePerson(string personName, string color, string detai, string firstPrise, string allPrise, string AllRows, string otherDetail, IBillWords words)
+        public static string MakePerson(string personName, string color, string detail, string firstPrise, string allPrise, string allRows, string otherDetail, IBillWords words)
         {
             var file = getFile("Person.html");
             file = file.Replace("@personName", personName);
-            file = file.Replace("@detai", detai);
+            file = file.Replace("@detai", detail);
             file = file.Replace("@firstPrise", firstPrise);
             file = file.Replace("@allPrise", allPrise);
             file = file.Replace("@color", color);
-            file = file.Replace("@allRows", AllRows);
+            file = file.Replace("@allRows", allRows);
             file = file.Replace("@otherDetail", otherDetail);
             return SetWords(file, words);
         }
         private static string SetWords(string file, IBillWords words)
         {
             var properties = words.GetType().GetProperties().Select(m => m.Name);
-            foreach (var job in properties)
+            foreach (var property in properties)
             {
-                file = file.Replace("@" + job, (string)words.GetType().GetProperty(job).GetValue(words));
+                file = file.Replace("@" + property, (string)words.GetType().GetProperty(property).GetValue(words));
                 
             }
 

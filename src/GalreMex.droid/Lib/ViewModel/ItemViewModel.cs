@@ -19,7 +19,7 @@ namespace GalreMex.droid.Lib.ViewModel
             {
                 _CanSelect = value;
                 ((Android.Views.View)CheckBoxLayout).Visibility = value ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Invisible;
-                ((Android.Views.View)MainView).SetBackgroundColor(BackColor);
+                MainView.SetBackgroundColor(BackColor);
             }
         }
         public Color BackColor { get; set; } = Color.White;
