@@ -112,6 +112,9 @@ namespace GalreMex.Tests
             Until("dialog:");
             Do("type etname bread", "type etCount 2", "type etPrise 100", "type etDiscount 10");
             Assert.Contains("tvResult TextView \"100.00 USD x 2 (-10%) = 180.00 USD\"", Screen());
+            Do("tap bDiscType");
+            Assert.Contains("tvResult TextView \"100.00 USD x 2 (-10USD) = 190.00 USD\"", Screen());
+            Do("tap bDiscType");
             Assert.Contains("dialog:", Fill(("etname", "br")));
             Do("wait 700");
             Assert.Contains("dialog:", Fill(("etname", "bread"), ("etBillDate", "31.02.2026")));

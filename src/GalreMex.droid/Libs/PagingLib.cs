@@ -42,6 +42,7 @@ namespace GalreMex.droid.Libs
         public static async void showLoading(Activity activity, View dialogView, int delay = 0)
         {
             if (isDialogShowing) removeDialog();
+            isDialogShowing = true;
             if (delay != 0) await Task.Delay(delay);
             alertDialog = new AlertDialog.Builder(activity).Create();
             alertDialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
@@ -467,6 +468,7 @@ namespace GalreMex.droid.Libs
             {
                 curDType = curDType == 0 ? 1 : 0;
                 bDiscType.Text = ((DiscountType)curDType).ToString();
+                GetResultPrise(resultText, etCount.Text, etPrise.Text, etDiscount.Text, (DiscountType)curDType, curPType);
             };
             chIspaid.CheckedChange += (o, e) =>
             {
