@@ -48,6 +48,7 @@ namespace GalreMex.Tests
                 "1- Bill Mr. Bob", "Bill's Count: 1", "", "- Name: rent", "----------------", "1.1- flat:", "300.00 USD x 1 = 300.00 USD",
                 "-=-=-=-=-=-=-=-=-=-=-=-=-=-=-=-=-", "Total Price rent: 300 USD => 150.00 EUR"), Host.Clip.Text);
             Assert.Contains("2.1- hotel:\n40.00 EUR x 1 = 40.00 EUR (Paid)", Host.Clip.Text.Replace(Environment.NewLine, "\n"));
+            Assert.DoesNotContain("Total Price Bob", Host.Clip.Text);
             Assert.Contains("Total Price Alice: 40 EUR , 180 USD => 90.00 EUR ,  ==> 130.00 EUR", Host.Clip.Text);
             Assert.EndsWith(string.Join(Environment.NewLine,
                 "Total Price Bill: 480 USD => 240.00 EUR , 40 EUR ,  ==> 280.00 EUR", "Paid: 40 EUR", "Remaining: 480 USD => 240.00 EUR"), Host.Clip.Text);
@@ -93,6 +94,22 @@ namespace GalreMex.Tests
             ConstProps.moneyPrices = new List<MoneyPrice> { new MoneyPrice { fk_from_moneyType_moneyPrice_id = from, fk_to_moneyType_moneyPrice_id = to, Price = rate } };
 
             Assert.Equal(total, ConstProps.GetConvertPrise(100, 1, 2));
+        }
+
+        [Fact]
+        public void A_bill_whose_money_type_was_deleted_is_still_summed_as_text_and_as_a_page()
+        {
+            var usd = Type("USD");
+            var eur = Type("EUR");
+            var bills = new List<Bill> { Bill(Group(Person("Alice"), "food"), "bread", 10, eur) };
+            new MoneyTypeRepo().Delete(eur.Id).Wait();
+            ConstProps.moneyPrices = new List<MoneyPrice>();
+
+            var text = MakeBill.Txt(bills, new PerBill(), false, false, false, usd, new PersonRepo(), new BillGoupRepo(), new MoneyTypeRepo()).Result;
+            var page = MakeBill.Html(bills, new PerBill(), usd, new PersonRepo(), new BillGoupRepo(), new MoneyTypeRepo()).Result;
+
+            Assert.Contains("جمع کل food: 10  => 0.00 USD", text);
+            Assert.Contains("<td>bread</td><td>10.00</td><td>1</td><td>0</td><td>10.00</td>", page);
         }
 
         [Fact]

@@ -48,15 +48,15 @@ namespace GalreMex.droid.Lib
                         {
                             counter2++;
                             var type = typeRepo.Read(bill.fk_moneyType_bill_id).Result;
-                            var discountType = bill.DiscountType == DiscountType.Cash ? type.Name : "%";
+                            var discountType = bill.DiscountType == DiscountType.Cash ? type?.Name : "%";
                             string discount = bill.Discount == 0 ? "0" : $"-{bill.Discount}{discountType}";
                             rows += "<tr>";
                             rows += $"<td>{counter2}</td>";
                             rows += $"<td>{bill.Title}</td>";
-                            rows += $"<td>{bill.Price.ToString("N2")}{type.Name}</td>";
+                            rows += $"<td>{bill.Price.ToString("N2")}{type?.Name}</td>";
                             rows += $"<td>{bill.Count}</td>";
                             rows += $"<td>{discount}</td>";
-                            rows += $"<td>{bill.GetFinalPrice().ToString("N2")}{type.Name}</td>";
+                            rows += $"<td>{bill.GetFinalPrice().ToString("N2")}{type?.Name}</td>";
                             rows += "</tr>";
                         }
                     }
@@ -159,7 +159,7 @@ namespace GalreMex.droid.Lib
                     }
 
                 }
-                if (bills.Select(m => m.fk_billGroup_bill_id).Distinct().Count() > 1)
+                if (personBills.Select(m => m.fk_billGroup_bill_id).Distinct().Count() > 1)
                 {
                     head[head.Count() - 1] = words.EndPay;
                     head.Add(words.TotalPrise + " " + person.Name + ": " +
@@ -237,7 +237,7 @@ namespace GalreMex.droid.Lib
                     }
                     else
                         finalPrise += sum;
-                    total.Add($"{sum} {typeModel.Name}{final}");
+                    total.Add($"{sum} {typeModel?.Name}{final}");
                 }
                 if (typeBills.Count > 1)
 
@@ -269,7 +269,7 @@ namespace GalreMex.droid.Lib
                     }
                     else
                         finalPrise += sum;
-                    total.Add($"{sum.ToString("N")}{typeModel.Name}");
+                    total.Add($"{sum.ToString("N")}{typeModel?.Name}");
                 }
 
                 otherDetails = String.Join("", total.Skip(1).Select(m =>
