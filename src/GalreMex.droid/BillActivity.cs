@@ -71,7 +71,7 @@ namespace GalreMex.droid
                     ConstProps.bills.RemoveAt(index);
                     ConstProps.bills.Insert(index, chBill);
                 }
-                ConstProps.AddItem(chBill, ConstProps.bills, ConstProps.billRepo, false);
+                ConstProps.AddItem(chBill, ref ConstProps.bills, ConstProps.billRepo, false);
                 SetupItems();
             }
         }
@@ -169,7 +169,7 @@ namespace GalreMex.droid
                 Bill chBill = await PagingLib.showAddBill(this, ConstProps.moneyTypes);
                 if (chBill != null)
                 {
-                    ConstProps.AddItem(chBill, ConstProps.bills, ConstProps.billRepo);
+                    ConstProps.AddItem(chBill, ref ConstProps.bills, ConstProps.billRepo);
                     SetupItems();
                 }
                 tvAdd.SetTextColor(tvMenu.TextColors);

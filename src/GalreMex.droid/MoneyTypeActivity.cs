@@ -44,7 +44,7 @@ namespace GalreMex.droid
             {
                 moneyT.Name = name;
 
-                ConstProps.AddItem(moneyT, ConstProps.moneyTypes, ConstProps.moneyTypeRepo, false);
+                ConstProps.AddItem(moneyT, ref ConstProps.moneyTypes, ConstProps.moneyTypeRepo, false);
 
                 SetupItems();
             }
@@ -162,7 +162,7 @@ namespace GalreMex.droid
                {
                    if (ConstProps.moneyTypes?.FindIndex(m => m.Name == typeName) == -1)
                    {
-                       ConstProps.AddItem(new MoneyType() { Name = typeName }, ConstProps.moneyTypes, ConstProps.moneyTypeRepo, true);
+                       ConstProps.AddItem(new MoneyType() { Name = typeName }, ref ConstProps.moneyTypes, ConstProps.moneyTypeRepo, true);
                        SetupItems();
                    }
                    else

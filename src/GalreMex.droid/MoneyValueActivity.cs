@@ -54,7 +54,7 @@ namespace GalreMex.droid
             {
                 price = res;
 
-                ConstProps.AddItem(price, ConstProps.moneyPrices, ConstProps.moneyPriceRepo, false);
+                ConstProps.AddItem(price, ref ConstProps.moneyPrices, ConstProps.moneyPriceRepo, false);
 
                 SetupItems();
             }
@@ -164,7 +164,7 @@ namespace GalreMex.droid
                {
                    if (!ConstProps.moneyPrices.Any(m => (m.fk_from_moneyType_moneyPrice_id == res.fk_from_moneyType_moneyPrice_id && m.fk_to_moneyType_moneyPrice_id == res.fk_to_moneyType_moneyPrice_id) || (m.fk_from_moneyType_moneyPrice_id == res.fk_to_moneyType_moneyPrice_id && m.fk_to_moneyType_moneyPrice_id == res.fk_from_moneyType_moneyPrice_id)))
                    {
-                       ConstProps.AddItem(res, ConstProps.moneyPrices, ConstProps.moneyPriceRepo, true);
+                       ConstProps.AddItem(res, ref ConstProps.moneyPrices, ConstProps.moneyPriceRepo, true);
                        SetupItems();
                    }
                    else

@@ -166,7 +166,7 @@ namespace GalreMex.droid
                 if (groupName != null)
                 {
                     ConstProps.AddItem(new BillGroup { Title = groupName, fk_person_billGroup_id = person.Id },
-                           ConstProps.billGroups, ConstProps.billGoupRepo);
+                           ref ConstProps.billGroups, ConstProps.billGoupRepo);
                     SetupItems();
                 }
 
@@ -214,7 +214,7 @@ namespace GalreMex.droid
                 if (name != null)
                 {
                     billG.Title = name;
-                    ConstProps.AddItem(billG, ConstProps.billGroups, ConstProps.billGoupRepo, false);
+                    ConstProps.AddItem(billG, ref ConstProps.billGroups, ConstProps.billGoupRepo, false);
                     SetupItems();
                 }
             }

@@ -123,7 +123,7 @@ namespace GalreMex.droid
                 if (resPerson != null)
                 {
                     person = resPerson;
-                    ConstProps.AddItem(person, ConstProps.persons, ConstProps.personRepo, false);
+                    ConstProps.AddItem(person, ref ConstProps.persons, ConstProps.personRepo, false);
                     SetupItems();
                 }
             }
@@ -207,7 +207,7 @@ namespace GalreMex.droid
                 {
                     if (ConstProps.persons?.FindIndex(m => m.Name == person.Name) == -1)
                     {
-                        ConstProps.AddItem(person, ConstProps.persons, ConstProps.personRepo);
+                        ConstProps.AddItem(person, ref ConstProps.persons, ConstProps.personRepo);
                         SetupItems();
                     }
                     else

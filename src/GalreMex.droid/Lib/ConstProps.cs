@@ -25,11 +25,11 @@ namespace GalreMex.droid.Lib
         public static BillRepo billRepo = new BillRepo();
         public static BillGoupRepo billGoupRepo = new BillGoupRepo();
 
-        public static List<Models.MoneyType> moneyTypes { get; set; }
-        public static List<Models.MoneyPrice> moneyPrices { get; set; }
-        public static List<Models.Person> persons { get; set; }
-        public static List<Models.Bill> bills { get; set; }
-        public static List<Models.BillGroup> billGroups { get; set; }
+        public static List<Models.MoneyType> moneyTypes;
+        public static List<Models.MoneyPrice> moneyPrices;
+        public static List<Models.Person> persons;
+        public static List<Models.Bill> bills;
+        public static List<Models.BillGroup> billGroups;
         #endregion
 
         public static string localPath { get; set; }
@@ -66,7 +66,7 @@ namespace GalreMex.droid.Lib
             }
         }
 
-        public static void AddItem<T>(T item, List<T> items,IRepo<T> repo,bool add=true) where T : class, new()
+        public static void AddItem<T>(T item, ref List<T> items,IRepo<T> repo,bool add=true) where T : class, new()
         {
             var res = repo.Add(item).Result;
             if (res != null)
@@ -79,7 +79,7 @@ namespace GalreMex.droid.Lib
 
         }
 
-        public static void AddItem<T>(T item, List<T> items, IBillRepo<T> repo, bool add = true) where T : class, new()
+        public static void AddItem<T>(T item, ref List<T> items, IBillRepo<T> repo, bool add = true) where T : class, new()
         {
             var res = repo.Add(item).Result;
             if (res != null)
@@ -90,7 +90,7 @@ namespace GalreMex.droid.Lib
                     items.Insert(0, res);
             }
         }
-        public static void AddItem<T>(T item, List<T> items, IGroupBillRepo<T> repo, bool add = true) where T : class, new()
+        public static void AddItem<T>(T item, ref List<T> items, IGroupBillRepo<T> repo, bool add = true) where T : class, new()
         {
             var res = repo.Add(item).Result;
             if (res != null)
