@@ -246,7 +246,7 @@ namespace GalreMex.droid
             {
                 foreach (var item in selectedBills)
                 {
-                    if (ConstProps.billRepo.Delete(ConstProps.SelectedPerson, item, gBill.Id).Result)
+                    if (await ConstProps.billRepo.Delete(ConstProps.SelectedPerson, item, gBill.Id))
                     {
                         var index = ConstProps.bills.FindIndex(m => m.Id == item);
                         if (index > -1)

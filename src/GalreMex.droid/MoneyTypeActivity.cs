@@ -204,7 +204,7 @@ namespace GalreMex.droid
             {
                 foreach (var item in selectedTypes)
                 {
-                    if (ConstProps.moneyTypeRepo.Delete(item).Result)
+                    if (await ConstProps.moneyTypeRepo.Delete(item))
                     {
                         var index = ConstProps.moneyTypes.FindIndex(m => m.Id == item);
                         if (index > -1)

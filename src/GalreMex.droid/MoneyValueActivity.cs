@@ -206,7 +206,7 @@ namespace GalreMex.droid
             {
                 foreach (var item in selectedPrices)
                 {
-                    if (ConstProps.moneyPriceRepo.Delete(item).Result)
+                    if (await ConstProps.moneyPriceRepo.Delete(item))
                     {
                         var index = ConstProps.moneyPrices.FindIndex(m => m.Id == item);
                         if (index > -1)

@@ -248,7 +248,7 @@ namespace GalreMex.droid
             {
                 foreach (var item in selectedGroups)
                 {
-                    if (ConstProps.billGoupRepo.Delete(person.Id, item).Result)
+                    if (await ConstProps.billGoupRepo.Delete(person.Id, item))
                     {
                         var index = ConstProps.billGroups.FindIndex(m => m.Id == item);
                         if (index > -1)

@@ -250,7 +250,7 @@ namespace GalreMex.droid
             {
                 foreach (var item in selectedPersons)
                 {
-                    if (ConstProps.personRepo.Delete(item).Result)
+                    if (await ConstProps.personRepo.Delete(item))
                     {
                         var index = ConstProps.persons.FindIndex(m => m.Id == item);
                         if (index > -1)
